@@ -2,15 +2,12 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 {
     using Torritix.Client.Framework.Common;
     using Torritix.Client.Framework.Common.Annotations;
-    using Torritix.Client.Framework.Common.BaseClasses;
     using Torritix.Client.Framework.Interfaces;
     using Torritix.DordeTor.Client.AgentContracts;
     using Torritix.DordeTor.Client.DataStore;
     using Torritix.DordeTor.Client.DomainModel;
     using Torritix.DordeTor.Client.Logger;
-    using Torritix.DordeTor.Client.Plugin.CentralDataStore.DataStore;
     using Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities;
-    using Torritix.DordeTor.Client.Plugin.CentralDataStore.Resources;
     using Torritix.DordeTor.Client.SecurityHelper;
     using Torritix.DordeTor.Client.Utilities;
     using System;
@@ -20,6 +17,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
     using System.Linq;
     using System.Runtime.Versioning;
     using System.Text.RegularExpressions;
+    using InstallDetails = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.InstallDetails;
+    using AntiVirusPreferences = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.AntiVirusPreferences;
+    using HardwareDiagResults = Torritix.DordeTor.Client.DomainModel.HardwareDiagResults;
+    using HardwareDiagResultDetails = Torritix.DordeTor.Client.DomainModel.HardwareDiagResultDetails;
+    using CustomCatalogDetails = Torritix.DordeTor.Client.DomainModel.CustomCatalogDetails;
 
     /// <summary>
     /// This class holds the base implementation for all DataStore events
@@ -123,7 +125,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
                 // Only the commercial project type gets the commercial list; any other value gets
                 // the default list. A failure leaves the list empty.
-                supportedLanguages = installDetails == EProjectType.COMMERCIAL.ToString()
+                supportedLanguages = installDetails == EProjectType.Commercial.ToString()
                     ? ApplicationConstants.SupportedLanguagesCommercial.ToList()
                     : ApplicationConstants.SupportedLanguages.ToList();
             }
@@ -248,7 +250,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// <returns>Sub Client Type</returns>
         private EProjectType GetSubClientType()
         {
-            string subClientTypeString = GetAppSettingValue(EAppSetting.SUB_CLIENT_TYPE);
+            string subClientTypeString = GetAppSettingValue(EAppSetting.SubClientType);
 
             // Parsing ignores case; a missing or unparsable value falls back to consumer below.
             if (Enum.TryParse(subClientTypeString, true, out EProjectType subClientType))
@@ -256,7 +258,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 return subClientType;
             }
 
-            return EProjectType.CONSUMER; // Default subclient type is consumer.
+            return EProjectType.Consumer; // Default subclient type is consumer.
         }
 
         /// <summary>

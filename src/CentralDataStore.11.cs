@@ -575,7 +575,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             }
         }
 
-        public bool SaveAppSettingValue(EAppSetting appSetting, string value, bool needsEncryption)
+        public bool SaveAppSettingValue(EAppSetting appSetting, string value, bool needsEncryption = false)
         {
             bool result = false;
             try

@@ -4,10 +4,7 @@ using Torritix.Client.Framework.Interfaces;
 using Torritix.DordeTor.Client.AgentContracts;
 using Torritix.DordeTor.Client.AutoObjectMapper;
 using Torritix.DordeTor.Client.DataStore;
-using Torritix.DordeTor.Client.DataStore.Interfaces;
 using Torritix.DordeTor.Client.DomainModel;
-using Torritix.DordeTor.Client.DomainModel.DevicePrescriptiveGuidance;
-using Torritix.DordeTor.Client.DomainModel.DiagnosticData;
 using Torritix.DordeTor.Client.DomainModel.Registration;
 using Torritix.DordeTor.Client.DomainModel.Registration.Args;
 using Torritix.DordeTor.Client.Logger;
@@ -17,9 +14,10 @@ using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Torritix.DordeTor.Client.DataStore.Database;
-using static Torritix.DordeTor.Client.DomainModel.CommonConstants;
-using EventManager = Torritix.Client.Framework.Common.EventManager;
+using InstallDetails = Torritix.DordeTor.Client.DomainModel.InstallDetails;
+using MyAccountDetails = Torritix.DordeTor.Client.DomainModel.MyAccountDetails;
+using HardwareDiagResults = Torritix.DordeTor.Client.DomainModel.HardwareDiagResults;
+using StateInfo = Torritix.DordeTor.Client.DomainModel.StateInfo;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 {

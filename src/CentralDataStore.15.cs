@@ -1,7 +1,6 @@
 using System.Runtime.Versioning;
 using Torritix.Client.Framework.Common;
 using Torritix.Client.Framework.Common.Annotations;
-using SACWorker = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.SACWorker;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,28 +10,10 @@ using Torritix.DordeTor.Client.DataStore;
 using Torritix.DordeTor.Client.Logger;
 using Torritix.DordeTor.Client.AgentContracts;
 using Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities;
-using Torritix.DordeTor.Client.DomainModel.Pulse;
-using Torritix.DordeTor.Client.DomainModel.Configuration;
-using Torritix.DordeTor.Client.DomainModel.Collector;
 using Torritix.DordeTor.Client.DomainModel;
-using Torritix.DordeTor.Client.DomainModel.Events;
-using Torritix.DordeTor.Client.DomainModel.Help;
-using Torritix.DordeTor.Client.DomainModel.Device;
 using Torritix.DordeTor.Client.Utilities;
-using Torritix.DordeTor.Client.DomainModel.Driver;
 using Torritix.DordeTor.Client.AutoObjectMapper;
-using Torritix.Fallout.Client.DomainModel.Inventory;
-using Torritix.DordeTor.Client.DomainModel.LiveChat;
-using Torritix.DordeTor.Client.DomainModel.Notification;
-using Torritix.DordeTor.Client.DomainModel.SystemInformation;
-using Torritix.DordeTor.Client.DomainModel.WebCasePilot;
 using Torritix.DordeTor.Client.DomainModel.DriverUpdate;
-using Torritix.DordeTor.Client.DomainModel.RemediationPilot;
-using Torritix.Fallout.Client.DomainModel;
-using Torritix.DordeTor.Client.DomainModel.EULA;
-using DCF;
-using Torritix.DordeTor.Client.DataStore.Enum;
-using Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.Help;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 {

@@ -273,7 +273,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             {
                 UnitOfWork.BeginTransaction();
                 var alertDetails = UnitOfWork.Repository<AlertDetails>().Read()
-                    .Where(x => x.BatchId == alert.BatchId && x.MessageID == alert.MessageID);
+                    .Where(x => x.BatchId == alert.BatchId && x.EventId == alert.EventId);
                 foreach (var alertRecord in alertDetails)
                 {
                     alertRecord.LastAlertSentTimestamp = Extension.ToUnixTimeStamp(DateTime.Now);
@@ -407,7 +407,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var alertDetails = UnitOfWork.Repository<AlertDetails>().Read().Where(a => filteredAlerts.Any(f => f.MessageID == a.MessageID));
+                var alertDetails = UnitOfWork.Repository<AlertDetails>().Read().Where(a => filteredAlerts.Any(f => f.EventId == a.EventId));
                 foreach (var alert in alertDetails)
                 {
                     alert.CaseId = caseId;

@@ -10,6 +10,10 @@ using Torritix.DordeTor.Client.AgentContracts;
 using Torritix.DordeTor.Client.SecurityHelper;
 using Torritix.Client.Framework.Common;
 using Torritix.DordeTor.Client.Utilities;
+using DriverScanDetails = Torritix.DordeTor.Client.DomainModel.DriverUpdate.DriverScanDetails;
+using DriverScan = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.DriverScan;
+using DeviceDetails = Torritix.DordeTor.Client.DomainModel.DeviceDetails;
+using CustomCatalogDetails = Torritix.DordeTor.Client.DomainModel.CustomCatalogDetails;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 {

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Torritix.DordeTor.Client.AutoObjectMapper;
 using CleanFiles = Torritix.DordeTor.Client.DomainModel.CleanFile;
+using WarrantyDetails = Torritix.DordeTor.Client.DomainModel.WarrantyDetails;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 {
@@ -120,9 +121,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 UnitOfWork.BeginTransaction();
                 // Contacts are told apart by the Type column holding the EContactType name as
                 // text.
-                Entities.ContactDetails userContact = UnitOfWork.Repository<Entities.ContactDetails>().Read()?.FirstOrDefault(x => x.Type.Equals(EContactType.Personal.ToString()));
+                Entities.ContactDetails userContact = UnitOfWork.Repository<Entities.ContactDetails>().Read()?.FirstOrDefault(x => x.Type.Equals(EContactType.Primary.ToString()));
                 Entities.ShippingDetails shippingDetails = UnitOfWork.Repository<Entities.ShippingDetails>().Read().FirstOrDefault();
-                Entities.ContactDetails dealerDetails = UnitOfWork.Repository<Entities.ContactDetails>().Read().FirstOrDefault(x => x.Type.Equals(EContactType.Dealer.ToString()));
+                Entities.ContactDetails dealerDetails = UnitOfWork.Repository<Entities.ContactDetails>().Read().FirstOrDefault(x => x.Type.Equals(EContactType.Secondary.ToString()));
                 UnitOfWork.CommitTransaction();
 
                 if (userContact != null)

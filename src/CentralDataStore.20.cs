@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Torritix.Client.Framework.Common;
 using Torritix.Client.Framework.Common.Annotations;
-using Torritix.Client.Framework.Common.Plugin;
 using Torritix.Client.Framework.Interfaces;
 using Torritix.DordeTor.Client.AgentContracts;
 using Torritix.DordeTor.Client.SecurityHelper;
@@ -16,7 +15,7 @@ using Torritix.DordeTor.Client.Utilities;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 {
-    public partial class CentralDataStore : IAgentPlugin, IFrameworkPlugin, ICentralDataStore, ISupportAssistPluginType
+    public partial class CentralDataStore : IAgentPlugin, IFrameworkPlugin, ICentralDataStore, IDordeTorPluginType
     {
         /// <inheritdoc/>
         public Task<List<string>> GetAntiVirusSafeListedAvGroupsAsync()

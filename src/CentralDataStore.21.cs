@@ -10,7 +10,6 @@ using Torritix.Client.Framework.Common;
 using Torritix.Client.Framework.Common.Annotations;
 using Torritix.Client.Framework.Interfaces;
 using Torritix.DordeTor.Client.AgentContracts;
-using Torritix.DordeTor.Client.Constants;
 using Torritix.DordeTor.Client.DataStore;
 using Torritix.DordeTor.Client.Logger;
 using Torritix.DordeTor.Client.Utilities;
@@ -18,9 +17,6 @@ using Torritix.DordeTor.Client.Utilities.Contracts;
 using Torritix.DordeTor.Client.DomainModel;
 using Torritix.DordeTor.Client.DomainModel.TorritixPrivacyProtect;
 using Torritix.DordeTor.Client.DomainModel.DriverUpdate;
-using DTOs = Torritix.DordeTor.Client.DataStore.DTOs;
-using ESU = Torritix.DordeTor.Client.DomainModel.ESoftwareUpdate;
-using ENUMS = Torritix.DordeTor.Client.DomainModel.ENUMS;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 {
@@ -112,7 +108,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
         public Task<IEnumerable<AlertDetails>> GetAlertDetailsAsync()
         {
-            return Task.Run(() => GetAlertDetails());
+            return Task.Run<IEnumerable<AlertDetails>>(() => GetAlertDetails());
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ using Torritix.DordeTor.Client.Logger;
 using Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities;
 using Torritix.DordeTor.Client.DomainModel;
 using System.Runtime.Versioning;
-using Torritix.DordeTor.Client.Utilities.Helpers;
+using HardwareDiagResults = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.HardwareDiagResults;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 {

@@ -300,11 +300,11 @@ public partial class CentralDataStore : IAgentPlugin, ICentralDataStore
 
             // The 28-day window and the SARemediation exclusion apply to every status branch;
             // pending alerts count only while their recommendation is not completed.
-            var filteredDetails = dbEntities.Where(x => (x.AlertStatus == EAlertStatus.Pending && x.AlertRecommendations.RecommendationStatus != ERecommendationStatus.Completed)
+            var filteredDetails = dbEntities.Where(x => ((x.AlertStatus == EAlertStatus.Pending && x.AlertRecommendations.RecommendationStatus != ERecommendationStatus.Completed)
                                                          || (int)x.AlertStatus == (int)EAlertStatus.SkippedSuccess
                                                          || (int)x.AlertStatus == (int)EAlertStatus.ResolutionStarted || (int)x.AlertStatus == (int)EAlertStatus.ReCheck)
                                                          && x.EventSource != EEventSource.SARemediation
-                                                         && x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp() > DateTime.Now.AddDays(-28);
+                                                         && x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp() > DateTime.Now.AddDays(-28));
             // Any matching alert marks the action as started outside troubleshooting; otherwise
             // both status and battery flag come from the internal helper and the flag stays false.
             if (filteredDetails?.Any() == true)

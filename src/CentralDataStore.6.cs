@@ -13,6 +13,8 @@ using System;
 using System.Linq;
 using System.Runtime.Versioning;
 using AlertDetails = Torritix.DordeTor.Client.DomainModel.AlertDetails;
+using InstallDetails = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.InstallDetails;
+using CheckSumDetails = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.CheckSumDetails;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 {

@@ -2,28 +2,18 @@ using Torritix.Client.Framework.Common;
 using Torritix.Client.Framework.Common.Annotations;
 using Torritix.Client.Framework.Interfaces;
 using Torritix.DordeTor.Client.AgentContracts;
-using Torritix.DordeTor.Client.CentralDataStore.Contracts.v1.Messages;
 using Torritix.DordeTor.Client.DataStore;
 using Torritix.DordeTor.Client.DomainModel;
-using Torritix.DordeTor.Client.DomainModel.PeripheralUpdate;
-using Torritix.DordeTor.Client.DomainModel.DordeTorServiceSettings;
 using Torritix.DordeTor.Client.Logger;
 using System.Runtime.Versioning;
 using Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities;
-using Torritix.DordeTor.Client.DordeTorService.Contracts.v2.Messages;
 using Torritix.DordeTor.Client.Utilities;
 using System;
 using System.Linq;
 using System.Security.Cryptography;
-using Torritix.DordeTor.Client.SecurityHelper.Contracts.v1.Messages;
 using System.Collections.Generic;
-using TORRITIX.DordeTor.Client.SecurityHelper.Contracts.v1.Messages;
-using Torritix.DordeTor.Client.CentralDataStore.Contracts.v2.Messages;
-using Torritix.DordeTor.Client.DomainModel.Protection;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Configuration;
-using Torritix.DordeTor.Client.SecurityHelper.Base;
-using Torritix.DordeTor.Client.DomainModel.WSC;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 {

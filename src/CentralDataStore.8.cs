@@ -1,11 +1,6 @@
 using Torritix.DordeTor.Client.AgentContracts;
 using Torritix.DordeTor.Client.DomainModel;
-using Torritix.DordeTor.Client.DomainModel.AppAccess;
-using Torritix.DordeTor.Client.DomainModel.TorritixSoftwareScan;
 using Torritix.DordeTor.Client.DomainModel.DriverUpdate;
-using Torritix.DordeTor.Client.DomainModel.PerformanceMonitor;
-using Torritix.DordeTor.Client.DomainModel.SARemediation.Fileds;
-using Torritix.DordeTor.Client.DomainModel.SARemediation.ProposedRemediation;
 using Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities;
 using Torritix.DordeTor.Client.SecurityHelper;
 using Torritix.DordeTor.Client.Utilities;

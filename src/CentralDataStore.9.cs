@@ -5,8 +5,6 @@ using Microsoft.Extensions.Configuration;
 using Torritix.Client.Framework.Interfaces;
 using Torritix.DordeTor.Client.DataStore;
 using Torritix.DordeTor.Client.Logger;
-using Torritix.DordeTor.Client.Plugin.CentralDataStore.Contracts;
-using Torritix.DordeTor.Client.Plugin.CentralDataStore.DataStoreImpl;
 using Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities;
 using Torritix.DordeTor.Client.Utilities;
 using System.Collections.Generic;

@@ -4,21 +4,15 @@ using System.Collections.Generic;
 using System.Linq;
 using Torritix.Client.Framework.Common;
 using Torritix.Client.Framework.Common.Annotations;
-using Torritix.Client.Framework.Common.OperationContext;
-using Torritix.Client.Framework.Common.WCF;
-using Torritix.Client.Framework.Common.Win32;
 using Torritix.Client.Framework.Interfaces;
 using Torritix.DordeTor.Client.AgentContracts;
 using Torritix.DordeTor.Client.AutoObjectMapper;
-using Torritix.DordeTor.Client.BusinessEntities;
 using Torritix.DordeTor.Client.DataStore;
 using Torritix.DordeTor.Client.DomainModel;
 using Torritix.DordeTor.Client.Logger;
-using Torritix.DordeTor.Client.Plugin.CentralDataStore.Database;
 using Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities;
 using Torritix.DordeTor.Client.SecurityHelper;
 using Torritix.DordeTor.Client.Utilities;
-using Torritix.DordeTor.Client.Utilities.Extensions;
 using System.Runtime.Versioning;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore

@@ -8,6 +8,10 @@ using Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities;
 using Torritix.DordeTor.Client.Utilities;
 using AlertDetails = Torritix.DordeTor.Client.DomainModel.AlertDetails;
 using DriverScan = Torritix.DordeTor.Client.DomainModel.DriverUpdate.DriverScan;
+using AntiVirus = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.AntiVirus;
+using AntiVirusDetails = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.AntiVirusDetails;
+using HardwareDiagResultDetails = Torritix.DordeTor.Client.DomainModel.HardwareDiagResultDetails;
+using DriverScanDetails = Torritix.DordeTor.Client.DomainModel.DriverUpdate.DriverScanDetails;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore;
 

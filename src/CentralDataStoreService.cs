@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Versioning;
 using Entities = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities;
+using HardwareDiagResults = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.HardwareDiagResults;
+using HardwareDiagResultDetails = Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.HardwareDiagResultDetails;
 
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 {

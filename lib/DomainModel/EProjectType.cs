@@ -1,0 +1,13 @@
+namespace Torritix.DordeTor.Client.DomainModel
+{
+    /// <summary>
+    /// The kind of product installation.
+    /// </summary>
+    public enum EProjectType
+    {
+        Commercial,
+        Consumer,
+        SA,
+        SAProject
+    }
+}

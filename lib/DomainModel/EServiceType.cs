@@ -1,0 +1,10 @@
+namespace Torritix.DordeTor.Client.DomainModel
+{
+    /// <summary>
+    /// The kind of service the device is under.
+    /// </summary>
+    public enum EServiceType
+    {
+        MeasuredService
+    }
+}

@@ -1,0 +1,22 @@
+namespace Torritix.DordeTor.Client.DomainModel
+{
+    /// <summary>
+    /// One network optimisation run; stored directly through OptimizeNetworkMap, so every member is virtual.
+    /// </summary>
+    public class OptimizeNetwork
+    {
+        public virtual long Id { get; set; }
+        public virtual long ElapsedTime { get; set; }
+        public virtual string Status { get; set; }
+        public virtual string ScanType { get; set; }
+        public virtual bool DIY { get; set; }
+        public virtual string ScanSource { get; set; }
+        public virtual string LaunchContext { get; set; }
+        public virtual long OptimizationsAvailable { get; set; }
+        public virtual long OptimizationsDone { get; set; }
+        public virtual long StartTime { get; set; }
+        public virtual long EndTime { get; set; }
+        public virtual long ModifiedTime { get; set; }
+        public virtual long BatchId { get; set; }
+    }
+}
