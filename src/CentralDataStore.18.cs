@@ -196,7 +196,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         if (!string.IsNullOrWhiteSpace(key))
                         {
                             _logger.Info("RandomSecureKey generated and saved for CDS plugin");
-                            SaveAppSettingValue(EAppSetting.RandomEncryptionKey, key);
+                            SaveAppSettingValue(EAppSetting.EncryptDecryptKey, key);
                             return key;
                         }
                     }

@@ -272,12 +272,11 @@ public partial class CentralDataStore : IAgentPlugin, ICentralDataStore
     /// </summary>
     public int GetSystemEndOfLifeRemainingDays()
     {
-        // Blocks on the async call; the value is turned into text so a missing value can fall back
-        // to today below.
-        var deviceDetails1 = GetDeviceDetailsAsync().ConfigureAwait(false).GetAwaiter().GetResult().SystemEndOfLife.ToString();
+        // Blocks on the async call; a missing value (0) falls back to today below.
+        var deviceDetails1 = GetDeviceDetailsAsync().ConfigureAwait(false).GetAwaiter().GetResult().SystemEndOfLife;
 
         // When no end-of-life value exists the date is now, giving 0 days.
-        DateTime systemEOL1 = !string.IsNullOrEmpty(deviceDetails1) ? Convert.ToInt64(deviceDetails1).ConvertToSystemDateTimeFromUnixTimeStamp() : DateTime.Now;   
+        DateTime systemEOL1 = deviceDetails1 != 0 ? deviceDetails1.ConvertToSystemDateTimeFromUnixTimeStamp() : DateTime.Now;   
         // Whole dates are compared, so the time of day is dropped: an end of life tomorrow at
         // 00:01 gives 1, and past dates give negative counts.
         int noOfDays = Convert.ToInt32((systemEOL1.Date - DateTime.Now.Date).TotalDays);

@@ -22,7 +22,6 @@ namespace Torritix.DordeTor.Client.DomainModel
         SYSTEM_REBOOT,
         ScanForPendingUpdates,
         SigKey,
-        SubClientType,
-        RandomEncryptionKey
+        SubClientType
     }
 }
