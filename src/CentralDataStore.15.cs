@@ -218,10 +218,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
 				};
 				UnitOfWork.Repository<AppCrashDetails>().Create(app);
-				// The crash events and BSODs are linked to the first AppCrashDetails row the
-				// repository returns, which is not necessarily the row just created by this call.
-				// The null-conditional guards against Read() returning null.
-				var appData = UnitOfWork.Repository<AppCrashDetails>().Read()?.FirstOrDefault();
+				// The crash events and BSODs are linked to the row just created by this call.
+				var appData = app;
 				if (appCrashDetails.Events is not null)
 				{
 					foreach (DomainModel.Event e in appCrashDetails.Events)
@@ -264,10 +262,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 						{
 							foreach (DomainModel.TroubleshootingSteps t in e.TroubleshootingSteps)
 							{
-								// Troubleshooting steps are created without any link to their BSOD
-								// or to the crash record.
+								// Troubleshooting steps are linked to their BSOD, not to the crash record.
 								var tSteps = new AppCrashTroubleshootingSteps()
 								{
+									AppCrashBsod = bSODDetails,
 									Parameters = Convert.ToString(string.Join(",", from string x in t.Parameters
 																					select x)),
 									TipMessage = t.TipMessage,
