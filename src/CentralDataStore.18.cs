@@ -450,7 +450,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 var scanScheduleDetails = UnitOfWork.Repository<ScheduleScanDetails>().Read();
                 foreach (var item in scanScheduleDetails)
                 {
-                    item.ModifiedTime = unixTimeStamp;
+                    item.LastScanRunTimeUnixFormat = unixTimeStamp;
                 }
                 UnitOfWork.CommitTransaction();
             }
