@@ -358,7 +358,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         UnitOfWork.Repository<Entities.ContactDetails>().Create(
                         new Entities.ContactDetails
                         {
-                            Type = primaryContact.ContactType.ToString(),
+                            Type = EContactType.Primary.ToString(),
                             FirstName = primaryContact.FirstName,
                             LastName = primaryContact.LastName,
                             PrimaryEmail = primaryContact.Email,
@@ -561,7 +561,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 var oldRegistration = UnitOfWork.Repository<Entities.RegistrationDetails>().Read().FirstOrDefault();
                 if (oldRegistration != null)
                 {
-                    oldRegistration.ConnectionString = connectionString;
+                    oldRegistration.ConnectionString = EncryptSaString(connectionString);
                 }
 
                 UnitOfWork.CommitTransaction();

@@ -125,6 +125,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         entity.AccessToken = EncryptSaString(myAccountDetails.AccessToken);
                         entity.ModifiedTimeUnixFormat = DateTime.Now.ToUnixTimeStamp();
                         entity.RefreshToken = EncryptSaString(myAccountDetails.RefereshToken);
+                        entity.IsTDAccount = myAccountDetails.IsTdAccount;
                     }
                     else
                     {
@@ -135,7 +136,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                             AccessToken = EncryptSaString(myAccountDetails.AccessToken),
                             IdToken = EncryptSaString(myAccountDetails.IdToken),
                             ModifiedTimeUnixFormat = DateTime.Now.ToUnixTimeStamp(),
-                            RefreshTokenModifiedTime = DateTime.Now.ToUnixTimeStamp()
+                            RefreshTokenModifiedTime = DateTime.Now.ToUnixTimeStamp(),
+                            IsTDAccount = myAccountDetails.IsTdAccount
                         });
                     }
                     UnitOfWork.CommitTransaction();
@@ -173,9 +175,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     var entity = UnitOfWork.Repository<Entities.RegistrationDetails>().Read()?.FirstOrDefault();
                     if (entity != null)
                     {
-                        // The value read here is the stored, encrypted registration id, while
-                        // NewTenantId in the event below is the plain value from the caller.
-                        oldRegistationDetails = entity.RegistrationId;
+                        // The stored registration id is decrypted, so the event below compares
+                        // it as plain text with the caller's NewTenantId.
+                        oldRegistationDetails = DecryptSaString(entity.RegistrationId);
                         entity.RegistrationId = EncryptSaString(registrationDetails.RegistrationId);
                         // An empty or null connection string keeps the one already stored, so a
                         // re-registration without a connection string does not erase it.

@@ -107,8 +107,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         }
 
         /// <summary>
-        /// Returns the personal contact first and the dealer second. A dealer without a personal
-        /// contact is dropped, because only the personal contact is checked when building the
+        /// Returns the primary contact first and the secondary second. A secondary without a primary
+        /// contact is dropped, because only the primary contact is checked when building the
         /// result. Any failure returns an empty list.
         /// </summary>
         public List<CustomerContact> GetContactDetails()
@@ -141,7 +141,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         PreferedContactTimeFrame = userContact.PreferedContactTime
                     };
 
-                    // The shipping address is attached only to the personal contact. TimeZone
+                    // The shipping address is attached only to the primary contact. TimeZone
                     // comes from the contact row, not the shipping row.
                     if (shippingDetails != null)
                     {
