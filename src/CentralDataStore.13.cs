@@ -159,7 +159,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     cleanFilesDetailsFound.ScanType = cleanFile.ScanType;
                     cleanFilesDetailsFound.EndTime = cleanFile.EndTime;
                     cleanFilesDetailsFound.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
-                    cleanFile.BatchId = batchId;
+                    cleanFilesDetailsFound.BatchId = batchId;
 
                     UnitOfWork.Repository<DomainModel.CleanFile>().Update(cleanFilesDetailsFound);
                     UnitOfWork.CommitTransaction();
@@ -486,7 +486,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     TunePerformanceDetails.ScanType = tunePerformance.ScanType;
                     TunePerformanceDetails.EndTime = tunePerformance.EndTime;
                     TunePerformanceDetails.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
-                    tunePerformance.BatchId = batchId;
+                    TunePerformanceDetails.BatchId = batchId;
                     UnitOfWork.Repository<DomainModel.TunePerformance>().Update(TunePerformanceDetails);
                     UnitOfWork.CommitTransaction();
                     // The header commit has already happened. Item updates that follow succeed or

@@ -349,17 +349,14 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 {
                     foreach (var antiVirusScanRecord in fetchAntiVirusScanRecords)
                     {
-                        // Both lookups ignore the loop record and take the first PrimaryScan and
-                        // FixScan rows in read order, so every pass of the loop yields the same
-                        // pair of records. The loop count only sets how many times the history
-                        // list is rebuilt from that pair.
-                        var latestPrimaryScanRecord = UnitOfWork.Repository<Entities.AntiVirus>().Read()
-                                ?.FirstOrDefault(x => x.ScanType == EScanType.PrimaryScan.ToString());
+                        // Each pass uses its own PrimaryScan record and the first FixScan row saved
+                        // after it, so every qualifying scan yields its own history entry.
+                        var latestPrimaryScanRecord = antiVirusScanRecord;
 
                         var latestFixScanRecord = UnitOfWork.Repository<Entities.AntiVirus>().Read()
-                                ?.FirstOrDefault(x => x.ScanType == EScanType.FixScan.ToString());
+                                ?.FirstOrDefault(x => x.ScanType == EScanType.FixScan.ToString() && x.Id > antiVirusScanRecord.Id);
 
-                        // When any FixScan row exists, the primary and fix records are combined.
+                        // When such a FixScan row exists, the primary and fix records are combined.
                         // Otherwise only the primary record feeds the history.
                         if (latestFixScanRecord != null)
                         {
