@@ -18,5 +18,12 @@ namespace Torritix.DordeTor.Client.DomainModel
         public long MarkedForDeletion { get; set; }
         public bool RebootRequired { get; set; }
         public long EndTime { get; set; }
+        public long StartTime { get; set; }
+        public int ElapsedTime { get; set; }
+        public string DIY { get; set; }
+        public string LaunchContext { get; set; }
+        public long FilesScanned { get; set; }
+        public long VirusDetected { get; set; }
+        public long SpywareDetected { get; set; }
     }
 }
