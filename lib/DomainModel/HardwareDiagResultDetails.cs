@@ -14,5 +14,11 @@ namespace Torritix.DordeTor.Client.DomainModel
         public string TestName { get; set; }
         public string CustomerErrorCode { get; set; }
         public string Type { get; set; }
+        public string Capabilities { get; set; }
+        public string CatagoryId { get; set; }
+        public string Category { get; set; }
+        public string ScriptKey { get; set; }
+        public string TestDuration { get; set; }
+        public string TestResult { get; set; }
     }
 }

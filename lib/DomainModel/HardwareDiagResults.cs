@@ -17,5 +17,6 @@ namespace Torritix.DordeTor.Client.DomainModel
         public string ScriptDuration { get; set; }
         public string ScriptResult { get; set; }
         public string ScriptResultKey { get; set; }
+        public long BatchId { get; set; }
     }
 }

@@ -11,6 +11,7 @@ namespace Torritix.DordeTor.Client.DomainModel.DriverUpdate
         public ELaunchContext LaunchContext { get; set; }
         public string SessionId { get; set; }
         public long StartTime { get; set; }
+        public long EndTime { get; set; }
         public long ModifiedTime { get; set; }
         public long ID { get; set; }
         public long BatchId { get; set; }
