@@ -407,7 +407,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var alertDetails = UnitOfWork.Repository<AlertDetails>().Read().Where(a => filteredAlerts.Any(f => f.EventId == a.EventId));
+                var alertDetails = UnitOfWork.Repository<AlertDetails>().Read().Where(a => filteredAlerts.Any(f => f.BatchId == a.BatchId && f.EventId == a.EventId));
                 foreach (var alert in alertDetails)
                 {
                     alert.CaseId = caseId;
