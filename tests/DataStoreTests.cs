@@ -15,8 +15,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
         public void NewFolderGetsEveryMappedTable()
         {
             using var host = new PluginHost();
-            long tables = (long)host.Sql("SELECT COUNT(*) FROM sqlite_master WHERE type = 'table'");
-            Assert.True(tables >= 49, $"{tables} tables");
+            long maps = typeof(CentralDataStore).Assembly.GetTypes()
+                .Count(t => t.BaseType is { IsGenericType: true } b && b.GetGenericTypeDefinition() == typeof(FluentNHibernate.Mapping.ClassMap<>));
+
+            Assert.Equal(maps, host.Sql("SELECT COUNT(*) FROM sqlite_master WHERE type = 'table' AND name <> 'sqlite_sequence'"));
             Assert.Equal(1L, host.Sql("SELECT COUNT(*) FROM sqlite_master WHERE name = 'AlertRecommendations'"));
         }
 
