@@ -350,11 +350,14 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     foreach (var antiVirusScanRecord in fetchAntiVirusScanRecords)
                     {
                         // Each pass uses its own PrimaryScan record and the first FixScan row saved
-                        // after it, so every qualifying scan yields its own history entry.
+                        // after it and before the next PrimaryScan row, so every qualifying scan
+                        // yields its own history entry.
                         var latestPrimaryScanRecord = antiVirusScanRecord;
 
+                        var nextPrimaryScanId = UnitOfWork.Repository<Entities.AntiVirus>().Read()
+                                ?.FirstOrDefault(x => x.ScanType == EScanType.PrimaryScan.ToString() && x.Id > antiVirusScanRecord.Id)?.Id ?? long.MaxValue;
                         var latestFixScanRecord = UnitOfWork.Repository<Entities.AntiVirus>().Read()
-                                ?.FirstOrDefault(x => x.ScanType == EScanType.FixScan.ToString() && x.Id > antiVirusScanRecord.Id);
+                                ?.FirstOrDefault(x => x.ScanType == EScanType.FixScan.ToString() && x.Id > antiVirusScanRecord.Id && x.Id < nextPrimaryScanId);
 
                         // When such a FixScan row exists, the primary and fix records are combined.
                         // Otherwise only the primary record feeds the history.

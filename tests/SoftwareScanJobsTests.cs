@@ -164,13 +164,19 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
             using var host = new PluginHost();
             SaveScan(host, "PrimaryScan", "CompleteWithScan", "scheduled", detected: 2, withFinding: true);
             SaveScan(host, "FixScan", "CompleteWithFix", "scheduled", deleted: 2);
-            SaveScan(host, "PrimaryScan", "Cancelled", "DordeTor", detected: 5);
+            // A scan never fixed keeps its own result when a later scan is fixed.
+            SaveScan(host, "PrimaryScan", "Cancelled", "DordeTor", detected: 5, withFinding: true);
+            SaveScan(host, "PrimaryScan", "CompleteWithScan", "DordeTor");
+            SaveScan(host, "PrimaryScan", "CompleteWithScan", "DordeTor", detected: 7, withFinding: true);
+            SaveScan(host, "FixScan", "CompleteWithFix", "DordeTor", deleted: 7);
 
             List<ScanResult> history = await host.Store.GetAntiVirusScanHistoryForHBAsync();
 
-            Assert.Equal(2, history.Count);
+            Assert.Equal(4, history.Count);
             Assert.Equal(("Remove Viruses and Malware", "SCAN", "SCHEDULED", "COMPLETE", 2L, 2L), (history[0].ScanName, history[0].Type, history[0].Triggered, history[0].FinalResult, history[0].VirusDetected, history[0].VirusDeleted));
             Assert.Equal(("scan", "MANUAL", "CANCELLED", 5L, 0L), (history[1].Type, history[1].Triggered, history[1].FinalResult, history[1].VirusDetected, history[1].VirusDeleted));
+            Assert.Equal(("COMPLETE", 0L), (history[2].FinalResult, history[2].VirusDetected));
+            Assert.Equal(("COMPLETE", 7L, 7L), (history[3].FinalResult, history[3].VirusDetected, history[3].VirusDeleted));
         }
 
         [Fact]
