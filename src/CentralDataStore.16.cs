@@ -273,7 +273,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             {
                 UnitOfWork.BeginTransaction();
                 var alertDetails = UnitOfWork.Repository<AlertDetails>().Read()
-                    .Where(x => x.BatchId == alert.BatchId && x.EventId == alert.EventId);
+                    .Where(x => x.BatchId == alert.BatchId && x.EventId == alert.EventId && x.EventSource == alert.EventSource && x.TrapId == alert.TrapId);
                 foreach (var alertRecord in alertDetails)
                 {
                     alertRecord.LastAlertSentTimestamp = Extension.ToUnixTimeStamp(DateTime.Now);
@@ -407,7 +407,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var alertDetails = UnitOfWork.Repository<AlertDetails>().Read().Where(a => filteredAlerts.Any(f => f.BatchId == a.BatchId && f.EventId == a.EventId));
+                var alertDetails = UnitOfWork.Repository<AlertDetails>().Read().Where(a => filteredAlerts.Any(f => f.BatchId == a.BatchId && f.EventId == a.EventId && f.EventSource == a.EventSource && f.TrapId == a.TrapId));
                 foreach (var alert in alertDetails)
                 {
                     alert.CaseId = caseId;

@@ -260,17 +260,20 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
         public async Task SentTimeAndCaseUpdatesFindOnlyTheAlertsGiven()
         {
             using var host = new PluginHost();
-            await host.Store.SaveAlertDetailsAsync(new[] { Alert("E1", "B1"), Alert("E2", "B1") }, "B1", isEnqued: true);
+            // The last two share an event id with the first two, one from another source and one with another trap.
+            AlertDetails otherTrap = Alert("E2", "B1");
+            otherTrap.TrapId = "T9";
+            await host.Store.SaveAlertDetailsAsync(new[] { Alert("E1", "B1"), Alert("E2", "B1"), Alert("E1", "B1", source: EEventSource.Preboot), otherTrap }, "B1", isEnqued: true);
             await host.Store.SaveAlertDetailsAsync(new[] { Alert("E1", "B2"), Alert("E2", "B2") }, "B2", isEnqued: true);
 
             Assert.True(await host.Store.UpdateAlertSentTimestampAsync(Alert("E1", "B1")));
             Assert.True(await host.Store.UpdateCaseDetailsInAlertsAsync("C1", new[] { Alert("E2", "B1") }));
 
             var alerts = (await host.Store.GetAlertDetailsAsync()).ToList();
-            Assert.Equal(new[] { true, false, false, false }, alerts.Select(a => a.LastAlertSentTimestamp > 0));
-            Assert.Equal(new[] { null, "C1", null, null }, alerts.Select(a => a.CaseId));
-            Assert.Equal(new bool?[] { null, true, null, null }, alerts.Select(a => a.ShowSkip));
-            Assert.Equal("1,0,1,1", host.Sql("SELECT group_concat(IsEnqueued) FROM (SELECT IsEnqueued FROM AlertDetails ORDER BY Id)"));
+            Assert.Equal(new[] { true, false, false, false, false, false }, alerts.Select(a => a.LastAlertSentTimestamp > 0));
+            Assert.Equal(new[] { null, "C1", null, null, null, null }, alerts.Select(a => a.CaseId));
+            Assert.Equal(new bool?[] { null, true, null, null, null, null }, alerts.Select(a => a.ShowSkip));
+            Assert.Equal("1,0,1,1,1,1", host.Sql("SELECT group_concat(IsEnqueued) FROM (SELECT IsEnqueued FROM AlertDetails ORDER BY Id)"));
         }
 
         [Fact]
