@@ -140,9 +140,14 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
 
             Assert.True(await host.Store.SaveScheduleScanDetailsAsync(new List<ScheduleScan> { new ScheduleScan { ScanName = "Driver", IsAutoScanEnabled = true, FrequencyType = "Weekly", FrequencyPeriod = 1, FrequencyTime = 10, StartTime = "01:00", EndTime = "22:00" } }));
 
-            ScheduleScan read = Assert.Single(await host.Store.GetScheduleScanDetailsAsync());
+            // A schedule saved without times gets the defaults of its map.
+            Assert.True(host.Store.SaveScheduleScanDetails(new List<ScheduleScan> { new ScheduleScan { ScanName = "HardwareScan", FrequencyType = "Daily" } }));
+
+            List<ScheduleScan> schedules = await host.Store.GetScheduleScanDetailsAsync();
+            ScheduleScan read = schedules[0];
             Assert.Equal(("Driver", true, "Weekly", 1, 10, "01:00", "22:00", 0L),
                 (read.ScanName, read.IsAutoScanEnabled, read.FrequencyType, read.FrequencyPeriod, read.FrequencyTime, read.StartTime, read.EndTime, read.LastScanRunTimeUnixFormat));
+            Assert.Equal(("HardwareScan", "00:00", "23:00"), (schedules[1].ScanName, schedules[1].StartTime, schedules[1].EndTime));
 
             Assert.True(await host.Store.DeleteScheduleScanDetailsAsync());
             Assert.Empty(host.Store.GetScheduledScanDetails());

@@ -10,8 +10,8 @@ namespace Torritix.DordeTor.Client.DomainModel
         public string FrequencyType { get; set; }
         public int FrequencyPeriod { get; set; }
         public int FrequencyTime { get; set; }
-        public string StartTime { get; set; }
-        public string EndTime { get; set; }
+        public string StartTime { get; set; } = "00:00";
+        public string EndTime { get; set; } = "23:00";
         public long LastScanRunTimeUnixFormat { get; set; }
     }
 }
