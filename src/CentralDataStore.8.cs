@@ -354,10 +354,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         // yields its own history entry.
                         var latestPrimaryScanRecord = antiVirusScanRecord;
 
-                        var nextPrimaryScanId = UnitOfWork.Repository<Entities.AntiVirus>().Read()
-                                ?.FirstOrDefault(x => x.ScanType == EScanType.PrimaryScan.ToString() && x.Id > antiVirusScanRecord.Id)?.Id ?? long.MaxValue;
-                        var latestFixScanRecord = UnitOfWork.Repository<Entities.AntiVirus>().Read()
-                                ?.FirstOrDefault(x => x.ScanType == EScanType.FixScan.ToString() && x.Id > antiVirusScanRecord.Id && x.Id < nextPrimaryScanId);
+                        var nextScanRecord = UnitOfWork.Repository<Entities.AntiVirus>().Read()
+                                ?.FirstOrDefault(x => (x.ScanType == EScanType.FixScan.ToString() || x.ScanType == EScanType.PrimaryScan.ToString()) && x.Id > antiVirusScanRecord.Id);
+                        var latestFixScanRecord = nextScanRecord?.ScanType == EScanType.FixScan.ToString() ? nextScanRecord : null;
 
                         // When such a FixScan row exists, the primary and fix records are combined.
                         // Otherwise only the primary record feeds the history.
