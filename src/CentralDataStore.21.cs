@@ -421,6 +421,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 ("RegistrationDetails", "StatusCode", CommonUtility.GenerateAlterSqlQuery("RegistrationDetails", "StatusCode", AlterSqlCommandType.Add, AlterSqlDataType.Text)),
                 ("RegistrationDetails", "StatusMessage", CommonUtility.GenerateAlterSqlQuery("RegistrationDetails", "StatusMessage", AlterSqlCommandType.Add, AlterSqlDataType.Text)),
                 ("ScheduleScanDetails", "LastScanRunTimeUnixFormat", CommonUtility.GenerateAlterSqlQuery("ScheduleScanDetails", "LastScanRunTimeUnixFormat", AlterSqlCommandType.Add, AlterSqlDataType.Integer)),
+                ("ScheduleScanDetails", "ModifiedTime", CommonUtility.GenerateAlterSqlQuery("ScheduleScanDetails", "ModifiedTime", AlterSqlCommandType.Add, AlterSqlDataType.Integer)),
+                ("BsodAlertDetails", "ModifiedTime", CommonUtility.GenerateAlterSqlQuery("BsodAlertDetails", "ModifiedTime", AlterSqlCommandType.Add, AlterSqlDataType.Integer)),
                 ("TunePerformance", "BatchId", CommonUtility.GenerateAlterSqlQuery("TunePerformance", "BatchId", AlterSqlCommandType.Add, AlterSqlDataType.Integer)),
                 ("MyAccountDetails", "IdToken", CommonUtility.GenerateAlterSqlQuery("MyAccountDetails", "IdToken", AlterSqlCommandType.Add, AlterSqlDataType.Text))
             };

@@ -444,11 +444,12 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         public string GetAppSettingValue(EAppSetting appSetting)
         {
             string appSettingValue = string.Empty;
+            Entities.AppSettings? setting = null;
             try
             {
                 UnitOfWork.BeginTransaction();
                 // Settings are matched on the enum member name as text, and the first match wins.
-                var setting = UnitOfWork.Repository<Entities.AppSettings>().Read()?.FirstOrDefault(x => x.Key == appSetting.ToString());
+                setting = UnitOfWork.Repository<Entities.AppSettings>().Read()?.FirstOrDefault(x => x.Key == appSetting.ToString());
                 UnitOfWork.CommitTransaction();
 
                 if (setting != null)
@@ -463,9 +464,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 _logger.Error("Exception occured in GetAppSettingValue: " + ex.Message);
                 UnitOfWork.RollbackTransaction();
             }
-            // The key value is masked in the log, so only the placeholder text is written for
-            // EncryptDecryptKey.
-            _logger.Debug($"AppSetting key: {appSetting}, Value: {(appSetting == EAppSetting.EncryptDecryptKey ? @"~EncryptDecryptKey~" : appSettingValue)}");
+            // The key value and every value stored encrypted are masked in the log, so only a
+            // placeholder text is written for them.
+            _logger.Debug($"AppSetting key: {appSetting}, Value: {(appSetting == EAppSetting.EncryptDecryptKey || setting?.IsEncrypted == true ? $"~{appSetting}~" : appSettingValue)}");
             // A blank value from a missing row, a failed read or an empty stored value is replaced
             // by the built-in default for that setting. Callers therefore get a default, not an
             // empty string, whenever one exists.

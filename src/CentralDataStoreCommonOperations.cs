@@ -263,7 +263,7 @@ public partial class CentralDataStore
     /// <returns></returns>
     public string GetDeploymentDetails(EAppSetting depDetail)
     {
-        DeploymentSettings? deployment;
+        DeploymentSettings? deployment = null;
         string value = string.Empty;
         try
         {
@@ -284,9 +284,9 @@ public partial class CentralDataStore
             UnitOfWork.RollbackTransaction();
         }
 
-        // The encryption key setting is masked in the log; every other key is logged with its
-        // resolved value, decrypted when stored encrypted.
-        _logger.Debug($"DeploymentDetails key: {depDetail}, Value: {(depDetail.Equals(EAppSetting.EncryptDecryptKey) ? "~EncryptDecryptKey~" : value)}");
+        // The encryption key setting and every value stored encrypted are masked in the log; other
+        // keys are logged with their value.
+        _logger.Debug($"DeploymentDetails key: {depDetail}, Value: {(depDetail.Equals(EAppSetting.EncryptDecryptKey) || deployment?.IsEncrypted == true ? $"~{depDetail}~" : value)}");
         return value;
     }
 

@@ -154,7 +154,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // Each parent row has child rows. The children are deleted first, inside the same
                 // transaction, so a parent is never removed while its details still point at it.
                 // If any delete throws, everything is rolled back, parents and children together.
-                IEnumerable<HardwareDiagResults> hardwareDetailsResult = UnitOfWork.Repository<HardwareDiagResults>().Read().Where(x => (DateTime.Now - x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp()).TotalDays > frequency);
+                IEnumerable<HardwareDiagResults> hardwareDetailsResult = UnitOfWork.Repository<HardwareDiagResults>().Read().Where(x => (DateTime.Now - x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp()).TotalDays > frequency).ToList();
                 if (hardwareDetailsResult.Any())
                 {
                     foreach (HardwareDiagResults hardwareDetails in hardwareDetailsResult)
@@ -168,9 +168,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                             UnitOfWork.Repository<HardwareDiagResultDetails>().Delete(hardwareDiagResultDetails);
                         }
                     }
-                    // The deferred query is run again here. A parent whose age crosses the limit
-                    // between line 141 and this line is deleted without its children having been
-                    // deleted.
+                    // The parents were taken once into a list, so exactly the parents whose
+                    // children were deleted above are deleted here.
                     UnitOfWork.Repository<HardwareDiagResults>().Delete(hardwareDetailsResult);
                 }
                 UnitOfWork.CommitTransaction();

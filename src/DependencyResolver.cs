@@ -40,15 +40,18 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         }
 
         /// <summary>
-        /// Returns the shared resolver, creating it on first call. This check is outside any lock,
-        /// so two first callers at the same moment could each construct an instance.
+        /// Returns the shared resolver, creating it on first call. The check runs under the lock,
+        /// so two first callers at the same moment get the same instance.
         /// </summary>
         public static DependencyResolver GetInstance()
         {
             //This is to manage the static callers
-            if (_resolver == null)
+            lock (_syncObject)
             {
-                _resolver = new DependencyResolver();
+                if (_resolver == null)
+                {
+                    _resolver = new DependencyResolver();
+                }
             }
 
             return _resolver;

@@ -40,6 +40,19 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
         }
 
         [Fact]
+        public void ModifiedTimeOfABlueScreenAndAScheduledScanIsStoredAndReadBack()
+        {
+            using var host = new PluginHost();
+            host.Plugin.UnitOfWork.Repository<Entities.BsodAlertDetails>().Create(new Entities.BsodAlertDetails { BugCheckCode = "0x9F", ModifiedTime = 1700000000 });
+            host.Plugin.UnitOfWork.Repository<Entities.ScheduleScanDetails>().Create(new Entities.ScheduleScanDetails { ScanName = "HardwareScan", ModifiedTime = 1700000001 });
+
+            host.Restart();
+
+            Assert.Equal(1700000000, Assert.Single(host.Plugin.UnitOfWork.Repository<Entities.BsodAlertDetails>().Read()).ModifiedTime);
+            Assert.Equal(1700000001, Assert.Single(host.Plugin.UnitOfWork.Repository<Entities.ScheduleScanDetails>().Read()).ModifiedTime);
+        }
+
+        [Fact]
         public void ValueChangedOnAStoredRowIsKeptAfterTheCommit()
         {
             using var host = new PluginHost();

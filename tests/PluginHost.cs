@@ -61,6 +61,23 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
             return Events.Where(e => e.Name == name.ToString()).Select(e => e.Args).ToList();
         }
 
+        /// <summary>Runs the action and returns what the loggers wrote to standard error meanwhile.</summary>
+        public static string CaptureLog(Action action)
+        {
+            var previous = Console.Error;
+            var log = new StringWriter();
+            Console.SetError(log);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetError(previous);
+            }
+            return log.ToString();
+        }
+
         public void Start()
         {
             Plugin = new CentralDataStore(Agent);

@@ -18,15 +18,17 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
         {
             using var host = new PluginHost();
             Assert.True(host.Store.SaveAppSettingValue(EAppSetting.CURR_SCAN_ID, "42"));
-            Assert.True(await host.Store.SaveAppSettingValueAsync(EAppSetting.SDDKey, "s", true));
+            Assert.True(await host.Store.SaveAppSettingValueAsync(EAppSetting.SDDKey, "app-secret", true));
             Assert.True(host.Store.SaveAppSettingValue(EAppSetting.SYSTEM_REBOOT, "true"));
             Assert.True(host.Store.SaveAppSettingValue(EAppSetting.IsUIConnected, "true"));
 
             Assert.Equal("42", host.Store.GetAppSettingValue(EAppSetting.CURR_SCAN_ID));
-            Assert.NotEqual("s", host.Sql("SELECT Value FROM AppSettings WHERE Key = 'SDDKey'"));
-            Assert.Equal("s", await host.Store.GetAppSettingsValueAsync(EAppSetting.SDDKey));
+            Assert.NotEqual("app-secret", host.Sql("SELECT Value FROM AppSettings WHERE Key = 'SDDKey'"));
+            string log = PluginHost.CaptureLog(() => Assert.Equal("app-secret", host.Store.GetAppSettingsValueAsync(EAppSetting.SDDKey).Result));
+            Assert.Contains("AppSetting key: SDDKey", log);
+            Assert.DoesNotContain("app-secret", log);
             var list = await host.Store.GetAppSettingsListAsync();
-            Assert.Equal("s", list["SDDKey"]);
+            Assert.Equal("app-secret", list["SDDKey"]);
             Assert.Equal("42", list["CURR_SCAN_ID"]);
             var reboot = await host.Store.GetSystemRebootInfoAsync();
             Assert.True(reboot.Item1);
@@ -38,11 +40,13 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
         public async Task DeploymentSettingsAreSavedEncryptedReadAndDeleted()
         {
             using var host = new PluginHost();
-            Assert.True(host.Store.SaveDeploymentDetails(EAppSetting.DeploymentEncryptionKey, "k", true));
+            Assert.True(host.Store.SaveDeploymentDetails(EAppSetting.DeploymentEncryptionKey, "deploy-secret", true));
             Assert.True(await host.Store.SaveDeploymentDetailsAsync(EAppSetting.SigKey, "plain", false));
 
-            Assert.NotEqual("k", host.Sql("SELECT Value FROM DeploymentSettings WHERE Key = 'DeploymentEncryptionKey'"));
-            Assert.Equal("k", host.Store.GetDeploymentDetails(EAppSetting.DeploymentEncryptionKey));
+            Assert.NotEqual("deploy-secret", host.Sql("SELECT Value FROM DeploymentSettings WHERE Key = 'DeploymentEncryptionKey'"));
+            string log = PluginHost.CaptureLog(() => Assert.Equal("deploy-secret", host.Store.GetDeploymentDetails(EAppSetting.DeploymentEncryptionKey)));
+            Assert.Contains("DeploymentDetails key: DeploymentEncryptionKey", log);
+            Assert.DoesNotContain("deploy-secret", log);
             Assert.Equal("plain", await host.Store.GetDeploymentDetailsAsync(EAppSetting.SigKey));
 
             Assert.True(host.Store.DeleteDeploymentDetails(EAppSetting.DeploymentEncryptionKey));

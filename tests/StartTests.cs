@@ -33,6 +33,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
             host.Stop();
             host.Sql("ALTER TABLE DeviceDetails DROP COLUMN OOBEDate");
             host.Sql("ALTER TABLE MyAccountDetails DROP COLUMN IdToken");
+            host.Sql("ALTER TABLE BsodAlertDetails DROP COLUMN ModifiedTime");
             host.Sql("ALTER TABLE DeviceDetails ADD COLUMN Version TEXT");
             host.Sql("CREATE TABLE PcdrScan (Id INTEGER)");
             host.Sql("DROP TABLE SiteConfigSettings");
@@ -42,6 +43,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
 
             Assert.Equal(1L, host.Sql("SELECT COUNT(*) FROM pragma_table_info('DeviceDetails') WHERE name = 'OOBEDate'"));
             Assert.Equal(1L, host.Sql("SELECT COUNT(*) FROM pragma_table_info('MyAccountDetails') WHERE name = 'IdToken'"));
+            Assert.Equal(1L, host.Sql("SELECT COUNT(*) FROM pragma_table_info('BsodAlertDetails') WHERE name = 'ModifiedTime'"));
             Assert.Equal(0L, host.Sql("SELECT COUNT(*) FROM pragma_table_info('DeviceDetails') WHERE name = 'Version'"));
             Assert.Equal("SiteConfigSettings", host.Sql("SELECT group_concat(name) FROM sqlite_master WHERE name IN ('PcdrScan', 'SiteConfigSettings')"));
         }

@@ -20,6 +20,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities
             Map(x => x.DriverPath);
             Map(x => x.ReportId);
             Map(x => x.BsodTimeStamp);
+            Map(x => x.ModifiedTime);
             // Not.LazyLoad loads the alert eagerly, so it can be read after the session closes.
             References(x => x.AlertDetails).Not.LazyLoad();
        }

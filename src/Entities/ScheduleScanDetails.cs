@@ -78,8 +78,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities
             // FrequencyTime is an int, not a time string like StartTime, so the two time fields
             // use different formats.
             Map(x => x.FrequencyTime);
-            // ModifiedTime is declared on the entity but has no Map line here, so it is never
-            // written or read back and is always 0 after loading.
+            Map(x => x.ModifiedTime);
             Map(x => x.ScanName);
             Map(x => x.StartTime);
             Map(x => x.EndTime);
