@@ -120,7 +120,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var installDetails = UnitOfWork.Repository<InstallDetails>().Read()?.FirstOrDefault().ProjectType;
+                var installDetails = UnitOfWork.Repository<InstallDetails>().Read()?.FirstOrDefault()?.ProjectType;
                 UnitOfWork.CommitTransaction();
 
                 // Only the commercial project type gets the commercial list; any other value gets
@@ -405,11 +405,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // counts.
                     if (!(exclusEnt.ExpiryDate.Date < DateTime.Now.Date))
                     {
-                        // Proceeds only when no stored exclusive entitlement has a different
-                        // service level code (case-insensitive) and this entry's code is not null.
-                        // An empty or null stored list handles differently: null skips the entry,
-                        // empty passes because Any over nothing is false.
-                        if (existingExclusiveEnt != null && !existingExclusiveEnt.Any(x => exclusEnt.ServiceLevelCode == null || !exclusEnt.ServiceLevelCode.Equals(x.ServiceLevelCode, StringComparison.InvariantCultureIgnoreCase)))
+                        // Proceeds only when this entry's code is not null. Stored entitlements with
+                        // other service level codes do not stop it: the entry is compared below
+                        // with the stored one of its own code (case-insensitive), if any. A null
+                        // stored list skips the entry; an empty one makes it new.
+                        if (existingExclusiveEnt != null && exclusEnt.ServiceLevelCode != null)
                         {
                             // A stored entitlement with the same code but a different start or
                             // expiry date raises an event flagged as exclusive, without the new
@@ -551,7 +551,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         dbServicetag = deviceDetails.ServiceTag?.Trim();
                     }
                     //If the serivce tag doesn't match with the new one, don't override the settings of the existing one..
-                    if (!DecryptSaString(existingDevice.ServiceTag).Equals(deviceDetails.ServiceTag?.Trim(), StringComparison.InvariantCultureIgnoreCase))
+                    if (!DecryptSaString(existingDevice.ServiceTag).Equals(dbServicetag, StringComparison.InvariantCultureIgnoreCase))
                     {
                         RollbackServiceTagChanges();
 

@@ -228,12 +228,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 List<Client.DomainModel.WarrantyDetails> warranty = GetWarrantyList();
 
                 UnitOfWork.BeginTransaction();
-                // The delete is committed in its own transaction. If the insert below fails, only
-                // the insert is rolled back, and the table stays empty.
+                // The delete and the insert below share one transaction. If the insert fails, the
+                // delete is rolled back with it, and the stored list stays as it was.
                 UnitOfWork.Repository<Entities.WarrantyList>().Delete();
-                UnitOfWork.CommitTransaction();
-
-                UnitOfWork.BeginTransaction();
 
                 List<Entities.WarrantyList> warrantyEntity = new List<Entities.WarrantyList>();
 

@@ -77,8 +77,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 case DomainModel.EAppSetting.EnablePushNotification: // Enabled
                     settingValue = $"true";
                     break;
-                case DomainModel.EAppSetting.MessageCenterDateRange:
-                    settingValue = $"en-US"; ;
+                case DomainModel.EAppSetting.MessageCenterDateRange: // No built-in range
+                    settingValue = string.Empty;
                     break;
                 case DomainModel.EAppSetting.ScanForPendingUpdates: // Enabled
                     settingValue = $"true";
@@ -175,6 +175,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         UpdateCleanFilesFixListDetails(cleanFilesDetailsFound, cleanFileDetails);
                     }
                     result = true;
+                }
+                else
+                {
+                    // No stored record has that Id: the transaction opened above is closed.
+                    UnitOfWork.RollbackTransaction();
                 }
             }
             catch (Exception ex)
@@ -302,6 +307,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         UpdateOptimizeNetworkFixListDetails(OptimizeNetworkDetails, optimizeNetworkDetails);
                     }
                     result = true;
+                }
+                else
+                {
+                    // No stored record has that Id: the transaction opened above is closed.
+                    UnitOfWork.RollbackTransaction();
                 }
             }
             catch (Exception ex)
@@ -496,6 +506,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         UpdateTunePerformanceFixListDetails(TunePerformanceDetails, tunePerformanceDetails);
                     }
                     result = true;
+                }
+                else
+                {
+                    // No stored record has that Id: the transaction opened above is closed.
+                    UnitOfWork.RollbackTransaction();
                 }
             }
             catch (Exception ex)

@@ -38,8 +38,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 UnitOfWork.BeginTransaction();
 
                 Entities.AntiVirus antivirus = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.FirstOrDefault(x => x.Id == antiVirus.Id);
-                // When no scan record matches the Id, nothing is written and the method returns
-                // false, leaving the transaction opened above uncommitted.
+                // When no scan record matches the Id, nothing is written, the transaction opened
+                // above is rolled back and the method returns false.
                 if (antivirus != null)
                 {
                     antivirus.Status = antiVirus.Status;
@@ -69,9 +69,14 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     {
                         UpdateAntiVirusFixListDetails(antivirus, antiVirusDetails);
                     }
-                    // True is returned even when the detail update fails, because
-                    // UpdateAntiVirusFixListDetails logs and swallows its own errors.
+                    // A failure while updating the details is logged and rolled back in
+                    // UpdateAntiVirusFixListDetails and rethrown, so false is returned.
                     status = true;
+                }
+                else
+                {
+                    // No stored record has that Id: the transaction opened above is closed.
+                    UnitOfWork.RollbackTransaction();
                 }
             }
             catch (Exception ex)
@@ -96,7 +101,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
                 Entities.AntiVirus antivirus = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.FirstOrDefault(x => x.Id == antiVirus.Id);
                 // When no matching record is found, false is returned and the opened transaction
-                // is never committed.
+                // is rolled back.
                 if (antivirus != null)
                 {
                     antivirus.IsSessionExpired = antiVirus.IsSessionExpired;
@@ -105,6 +110,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     UnitOfWork.CommitTransaction();
 
                     status = true;
+                }
+                else
+                {
+                    // No stored record has that Id: the transaction opened above is closed.
+                    UnitOfWork.RollbackTransaction();
                 }
             }
             catch (Exception ex)
@@ -244,6 +254,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             {
                 _logger.Error("An exception has been encountered while updating antivirus fix list details: " + ex.Message);
                 UnitOfWork.RollbackTransaction();
+                throw;
             }
         }
 

@@ -156,12 +156,21 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             // Execute all queries in quries list
             foreach (var query in queries)
             {
-                // Each statement runs in its own transaction. If one throws, the loop stops and
-                // the statements before it stay committed, and the exception reaches
-                // OnStartPlugin, which logs it and rethrows. The CREATE and DROP statements use IF
-                // [NOT] EXISTS, so running them again on the next repair install does not fail.
+                // Each statement runs in its own transaction. If one throws, its transaction is
+                // rolled back, the loop stops and the statements before it stay committed, and the
+                // exception reaches OnStartPlugin, which logs it and rethrows. The CREATE and DROP
+                // statements use IF [NOT] EXISTS, so running them again on the next repair install
+                // does not fail.
                 UnitOfWork.BeginTransaction();
-                UnitOfWork.RunSqlQuery(query);
+                try
+                {
+                    UnitOfWork.RunSqlQuery(query);
+                }
+                catch
+                {
+                    UnitOfWork.RollbackTransaction();
+                    throw;
+                }
                 UnitOfWork.CommitTransaction();
             }
 

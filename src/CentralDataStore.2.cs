@@ -311,7 +311,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // made on the stored value, not the decrypted one.
                     proxyDetails.IsAuthenticationRequired = !string.IsNullOrEmpty(proxySettings.UserName) ? true : false;
                     proxyDetails.ProxySecretCode = DecryptSaString(proxySettings.Password);
-                    proxyDetails.ProxyOption = EnumUtility<EProxyOption>.Parse(proxySettings.ProxyType);
+                    proxyDetails.ProxyOption = EnumUtility<EProxyOption>.TryParse(proxySettings.ProxyType, EProxyOption.NoProxy);
                     proxyDetails.ModifiedTime = proxySettings.ModifiedTimeUnixFormat.ConvertToSystemDateTimeFromUnixTimeStamp();
                     // This overwrites the ProxyOption parsed just above. The final value depends
                     // on connection type and address as well as ProxyType.

@@ -115,10 +115,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 {
                     DriverInstallDetails driverInstallDetailsInfo = new DriverInstallDetails();
                     DriverScanDetails driverScanDetails = new DriverScanDetails();
-                    // An empty return code maps to NotAvailable. A code that is not a member name
-                    // makes Enum.Parse throw, which ends the loop, and the rows added so far are
-                    // returned.
-                    driverInstallDetailsInfo.InstallationErrorCode = !string.IsNullOrEmpty(install.InstallationReturnCode) ? (EDriverInstallationErrorCode)Enum.Parse(typeof(EDriverInstallationErrorCode), install.InstallationReturnCode) : EDriverInstallationErrorCode.NotAvailable;
+                    // An empty return code, or one that is neither a member name nor a number,
+                    // maps to NotAvailable, so every row is returned.
+                    driverInstallDetailsInfo.InstallationErrorCode = Enum.TryParse(install.InstallationReturnCode, out EDriverInstallationErrorCode errorCode) ? errorCode : EDriverInstallationErrorCode.NotAvailable;
                     if (install.RestorePoint != null)
                     {
                         driverInstallDetailsInfo.RestorePoint = new DomainModel.DriverUpdate.RestorePoint()

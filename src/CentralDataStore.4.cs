@@ -234,10 +234,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             {
                 return (EProxyOption)Enum.Parse(typeof(EProxyOption), proxyType);
             }
-            // Connection type could be Manual or Pac
+            // Connection type could be Manual or Pac; an address with no connection type is a
+            // manual proxy.
             else if(!string.IsNullOrEmpty(connectionType) || !string.IsNullOrEmpty(address))
             {
-                return (EProxyOption)Enum.Parse(typeof(EProxyOption), connectionType);
+                return !string.IsNullOrEmpty(connectionType) ? (EProxyOption)Enum.Parse(typeof(EProxyOption), connectionType) : EProxyOption.Manual;
             }
             // With no type, connection type or address, the default proxy option is used.
             return EProxyOption.Default;

@@ -240,7 +240,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             if (alerts != null && alerts.Any())
             {
                 /// Fetch Hardware status based on alert's commodity value
-                status = DiagnosticUtility.GetHardwareStatus(alertList.Select(x => x.Commodity));
+                status = DiagnosticUtility.GetHardwareStatus(alerts.Select(x => x.Commodity));
                 /// Check for any battery alert
                 isAnyBatteryAlert = alerts.Any(x => string.Compare(x.Commodity, "Battery", StringComparison.OrdinalIgnoreCase) == 0);
             }

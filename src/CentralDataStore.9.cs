@@ -92,7 +92,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                RestorePoint dbCentralDataStoreRP = UnitOfWork.Repository<RestorePoint>().Read()?.OrderByDescending(x => x.ID)?.First();
+                RestorePoint dbCentralDataStoreRP = UnitOfWork.Repository<RestorePoint>().Read()?.OrderByDescending(x => x.ID)?.FirstOrDefault();
                 UnitOfWork.CommitTransaction();
 
                 if (dbCentralDataStoreRP != null)

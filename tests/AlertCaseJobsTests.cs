@@ -330,6 +330,17 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
         }
 
         [Fact]
+        public async Task HardwareStatusFromSkippableAlertsLeavesOutPrebootAlerts()
+        {
+            using var host = new PluginHost();
+            AlertDetails noCommodity = Alert("E2", "B1", recommendation: ERecommendationStatus.Completed, showSkip: true);
+            noCommodity.Commodity = "";
+            await host.Store.SaveAlertDetailsAsync(new[] { Alert("E1", "B1", recommendation: ERecommendationStatus.Completed, source: EEventSource.Preboot, showSkip: true), noCommodity }, "B1");
+
+            Assert.Equal(Tuple.Create(EHardwareStatus.Healthy, false, false), host.Store.GetHardWareStatusAndAlertType());
+        }
+
+        [Fact]
         public async Task HardwareStatusWithoutActiveAlertsComesFromSkippableAlerts()
         {
             using var host = new PluginHost();

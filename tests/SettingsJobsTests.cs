@@ -207,6 +207,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
             using var host = new PluginHost();
             Assert.Equal("en-US", host.Store.GetAppSettingValue(EAppSetting.PreferredLanguage));
             Assert.Equal("true", host.Store.GetAppSettingValue(EAppSetting.EnableAutomaticUpdates));
+            Assert.Equal(string.Empty, host.Store.GetAppSettingValue(EAppSetting.MessageCenterDateRange));
             Assert.Equal(string.Empty, host.Store.GetAppSettingValue(EAppSetting.CURR_SCAN_ID));
             Assert.Equal((false, DateTime.MinValue), (await host.Store.GetSystemRebootInfoAsync()).ToValueTuple());
             Assert.False(await host.Store.IsUIConnectedAsync());

@@ -246,6 +246,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
             Assert.False(host.Store.SaveOptimizeNetworkFixResult(new OptimizeNetwork { Id = 99, Status = "X" }, new List<OptimizeNetworkDetails>()));
             Assert.False(host.Store.SaveTunePerformanceFixResult(new TunePerformance { Id = 99, Status = "X" }, new List<TunePerformanceDetails>()));
             Assert.Equal(0L, host.Sql("SELECT (SELECT COUNT(*) FROM CleanFile WHERE Status = 'X') + (SELECT COUNT(*) FROM OptimizeNetwork WHERE Status = 'X') + (SELECT COUNT(*) FROM TunePerformance WHERE Status = 'X')"));
+            // The refused calls leave no transaction open, so another connection writes at once.
+            host.Sql("UPDATE CleanFile SET Status = 'Checked' WHERE Id = @id", ("@id", clean));
         }
 
         [Fact]
@@ -325,6 +327,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
             Assert.False(host.Store.UpdateLatestAntivirusScanSessionState(new AntiVirus { Id = id + 1, IsSessionExpired = true }));
             Assert.False(host.Store.SaveAntiVirusFixResult(new AntiVirus { Id = id + 1, Status = "X" }, new List<AntiVirusDetails>()));
             Assert.Equal(0L, host.Sql("SELECT COUNT(*) FROM AntiVirus WHERE Status = 'X' OR IsSessionExpired = 1"));
+            // The refused calls leave no transaction open, so another connection writes at once.
+            host.Sql("UPDATE AntiVirus SET Status = 'Checked' WHERE Id = @id", ("@id", id));
         }
 
         [Fact]

@@ -145,6 +145,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
             host.Agent.RaiseEvent(ECentralDataStoreEvents.UpdatedWebRequestProxy.ToString(), this, new Torritix.Client.Framework.Common.EventManagerArgs());
             var applied = Assert.IsType<WebProxy>(WebRequest.DefaultWebProxy);
             Assert.Equal(new Uri("http://127.0.0.1:3128/"), applied.Address);
+
+            // A stored row with an address but no proxy or connection type is a manual proxy.
+            host.Sql("UPDATE ProxySettings SET ProxyType = '', ConnectionType = NULL");
+            var addressOnly = await host.Store.GetProxyAsync();
+            Assert.Equal((EProxyOption.Manual, "127.0.0.1"), (addressOnly.ProxyOption, addressOnly.ProxyAddress));
         }
 
         [Fact]

@@ -84,6 +84,12 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Tests
             Assert.True(changed.IsExclusiveEntitlementChanged);
             Assert.Null(changed.NewWarrantyList);
             Assert.Equal(start.AddMonths(1), Assert.Single(await host.Store.GetWarrantyListAsync()).StartDate);
+
+            // A new code is an added entitlement even beside a stored one of another code.
+            Assert.True(host.Store.SaveWarrantyList(new List<WarrantyDetails> { Entitlement("excl", start.AddMonths(1), expiry), Entitlement("PLUS", start, expiry) }));
+
+            Assert.Equal(3, WarrantyEvents(host).Count);
+            Assert.Equal(2, WarrantyEvents(host)[2].NewWarrantyList.Count);
         }
 
         [Fact]
