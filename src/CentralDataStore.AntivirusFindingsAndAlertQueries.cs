@@ -226,7 +226,7 @@ public partial class CentralDataStore : IAgentPlugin, ICentralDataStore
 
         // Only the newest alert by Id passing the filters decides; SkippedSuccess alerts,
         // remediation-sourced alerts and alerts modified more than 28 days ago are ignored.
-        var recommendedAlertDetails = alertDetails.Where(x => (int)x.AlertStatus != (int)EAlertStatus.SkippedSuccess && x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp() > DateTime.Now.AddDays(-28)
+        var recommendedAlertDetails = alertDetails.Where(x => x.AlertStatus != EAlertStatus.SkippedSuccess && x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp() > DateTime.Now.AddDays(-28)
                                                                 && x.ShowSkip.GetValueOrDefault() && x.EventSource != EEventSource.SARemediation)
                                                      .OrderByDescending(x => x.Id)?.FirstOrDefault();
         // ShowSkip is already known to be true from the filter, so this reduces to the null check.
@@ -300,8 +300,8 @@ public partial class CentralDataStore : IAgentPlugin, ICentralDataStore
             // The 28-day window and the SARemediation exclusion apply to every status branch;
             // pending alerts count only while their recommendation is not completed.
             var filteredDetails = dbEntities.Where(x => ((x.AlertStatus == EAlertStatus.Pending && x.AlertRecommendations.RecommendationStatus != ERecommendationStatus.Completed)
-                                                         || (int)x.AlertStatus == (int)EAlertStatus.SkippedSuccess
-                                                         || (int)x.AlertStatus == (int)EAlertStatus.ResolutionStarted || (int)x.AlertStatus == (int)EAlertStatus.ReCheck)
+                                                         || x.AlertStatus == EAlertStatus.SkippedSuccess
+                                                         || x.AlertStatus == EAlertStatus.ResolutionStarted || x.AlertStatus == EAlertStatus.ReCheck)
                                                          && x.EventSource != EEventSource.SARemediation
                                                          && x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp() > DateTime.Now.AddDays(-28));
             // Any matching alert marks the action as started outside troubleshooting; otherwise
@@ -341,8 +341,8 @@ public partial class CentralDataStore : IAgentPlugin, ICentralDataStore
             if (details != null && details.Count > 0)
             {
                 // First choice: active alerts modified within the last 28 days.
-                filteredDetails = details.Where(x => (x.AlertStatus == EAlertStatus.Pending || (int)x.AlertStatus == (int)EAlertStatus.ReCheck
-                                                || (int)x.AlertStatus == (int)EAlertStatus.SkippedSuccess || (int)x.AlertStatus == (int)EAlertStatus.ResolutionStarted)
+                filteredDetails = details.Where(x => (x.AlertStatus == EAlertStatus.Pending || x.AlertStatus == EAlertStatus.ReCheck
+                                                || x.AlertStatus == EAlertStatus.SkippedSuccess || x.AlertStatus == EAlertStatus.ResolutionStarted)
                                                 && x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp() > DateTime.Now.AddDays(-28))?.ToList();
                 // Second choice: suppressed alerts that still offer Skip, with no age limit.
                 if (filteredDetails == null || filteredDetails.Count == 0)
