@@ -26,12 +26,12 @@ public partial class CentralDataStore : IAgentPlugin, ICentralDataStore
             UnitOfWork.BeginTransaction();
             // Only scans with an empty DIY value count; the highest Id is taken as the latest, so
             // this relies on Ids growing with insertion order rather than on a timestamp.
-            var lastScanTime = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.Where(x => string.IsNullOrEmpty(x.DIY))
+            var latestScan = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.Where(x => string.IsNullOrEmpty(x.DIY))
                     .OrderByDescending(x => x.Id)?.FirstOrDefault();
-            if (lastScanTime is not null)
+            if (latestScan is not null)
             {
                 antiVirusDomainModel = new AntiVirus();
-                lastScanTime.CopyTo(antiVirusDomainModel);
+                latestScan.CopyTo(antiVirusDomainModel);
             }
             UnitOfWork.CommitTransaction();
         }
@@ -181,7 +181,7 @@ public partial class CentralDataStore : IAgentPlugin, ICentralDataStore
         // Pending or ReCheck alerts take precedence: while any exists, no case is reported even if
         // skippable suppressed alerts are present.
         var recommendationPending = alertDetails.Where(x => x.AlertStatus == EAlertStatus.Pending || x.AlertStatus == EAlertStatus.ReCheck);
-        var showSkipbutton = alertDetails.Where(x => x.AlertStatus == EAlertStatus.Suppressed && x.ShowSkip == true);
+        var skippableAlerts = alertDetails.Where(x => x.AlertStatus == EAlertStatus.Suppressed && x.ShowSkip == true);
 
         if (recommendationPending != null && recommendationPending.Any())
         {
@@ -190,7 +190,7 @@ public partial class CentralDataStore : IAgentPlugin, ICentralDataStore
 
         // A case only counts when a suppressed alert still offers Skip; a null ShowSkip does not
         // match true.
-        if (showSkipbutton != null && showSkipbutton.Any())
+        if (skippableAlerts != null && skippableAlerts.Any())
         {
             return true;
         }
@@ -273,13 +273,13 @@ public partial class CentralDataStore : IAgentPlugin, ICentralDataStore
     public int GetSystemEndOfLifeRemainingDays()
     {
         // Blocks on the async call; a missing value (0) falls back to today below.
-        var deviceDetails1 = GetDeviceDetailsAsync().ConfigureAwait(false).GetAwaiter().GetResult().SystemEndOfLife;
+        var systemEndOfLife = GetDeviceDetailsAsync().ConfigureAwait(false).GetAwaiter().GetResult().SystemEndOfLife;
 
         // When no end-of-life value exists the date is now, giving 0 days.
-        DateTime systemEOL1 = deviceDetails1 != 0 ? deviceDetails1.ConvertToSystemDateTimeFromUnixTimeStamp() : DateTime.Now;   
+        DateTime systemEndOfLifeDate = systemEndOfLife != 0 ? systemEndOfLife.ConvertToSystemDateTimeFromUnixTimeStamp() : DateTime.Now;   
         // Whole dates are compared, so the time of day is dropped: an end of life tomorrow at
         // 00:01 gives 1, and past dates give negative counts.
-        int noOfDays = Convert.ToInt32((systemEOL1.Date - DateTime.Now.Date).TotalDays);
+        int noOfDays = Convert.ToInt32((systemEndOfLifeDate.Date - DateTime.Now.Date).TotalDays);
 
         _logger.Debug($"End Of Life Remaining Days.. {noOfDays} ");
         return noOfDays;
