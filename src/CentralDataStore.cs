@@ -59,13 +59,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
 
-                string loggerMessage;
-                loggerMessage = "Getting table data for " + tableName;
-                _logger.Info(loggerMessage);
+                _logger.Info("Getting table data for " + tableName);
 
                 List<Object> dynamicData = [];
                 object result = null;
-                object obj = new();
+                object domainTemplate = new();
                 // Every read runs inside its own transaction and is committed right away; a
                 // failure in the catch rolls it back so the unit of work is not left with an open
                 // transaction for the next caller.
@@ -76,15 +74,15 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 {
                     case "AssetDetails":
                         result = UnitOfWork.Repository<Entities.AssetDetails>().Read()?.ToList();
-                        obj = new DomainModel.AssetDetails();
+                        domainTemplate = new DomainModel.AssetDetails();
                         break;
                     case "StateInfo":
                         result = UnitOfWork.Repository<Entities.StateInfo>().Read()?.ToList();
-                        obj = new DomainModel.StateInfo();
+                        domainTemplate = new DomainModel.StateInfo();
                         break;
                     case "AlertDetails":
                         result = UnitOfWork.Repository<Entities.AlertDetails>().Read()?.ToList();
-                        obj = new DomainModel.AlertDetails();
+                        domainTemplate = new DomainModel.AlertDetails();
                         break;
                     default:
                         break;
@@ -92,7 +90,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 UnitOfWork.CommitTransaction();
                 // The mapping runs after the commit, so it works on rows already loaded into the
                 // list and needs no open transaction.
-                return FormDynamicData(tableName, dynamicData, result, obj);
+                return FormDynamicData(tableName, dynamicData, result, domainTemplate);
             }
             catch (Exception ex)
             {
@@ -110,9 +108,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// <param name="tableName"></param>
         /// <param name="dynamicData"></param>
         /// <param name="result"></param>
-        /// <param name="obj"></param>
+        /// <param name="domainTemplate"></param>
         /// <returns></returns>
-        private List<object> FormDynamicData(string tableName, List<Object> dynamicData, object result, object obj)
+        private List<object> FormDynamicData(string tableName, List<Object> dynamicData, object result, object domainTemplate)
         {
             try
             {
@@ -125,7 +123,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         // A new instance of the domain type picked in GetDynamicData is made for
                         // each row, so rows never share one target object. This needs a public
                         // parameterless constructor on that type.
-                        object dynamicInfo = Activator.CreateInstance(obj.GetType());
+                        object dynamicInfo = Activator.CreateInstance(domainTemplate.GetType());
                         info.CopyTo(dynamicInfo);
                         // The general property copy is followed by a separate copy of the
                         // recommendations for alert rows. The match ignores case, but
