@@ -157,12 +157,12 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             // Both casts use "as", so a wrong type gives null and the next line throws.
             // FormDynamicData catches that and returns an empty list for the whole table, not just
             // the bad row.
-            var _info = info as Entities.AlertDetails;
+            var alertEntity = info as Entities.AlertDetails;
             DomainModel.AlertDetails alertDetails = dynamicInfo as DomainModel.AlertDetails;
             // The copy goes into the AlertRecommendations instance that already exists on the
             // target, so the domain AlertDetails must create that object itself. If either side is
             // null this throws.
-            _info.AlertRecommendations.CopyTo(alertDetails.AlertRecommendations);
+            alertEntity.AlertRecommendations.CopyTo(alertDetails.AlertRecommendations);
             return alertDetails;
         }
 
@@ -484,19 +484,19 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var deviceDetails = UnitOfWork.Repository<Entities.RegistrationDetails>().Read()?.FirstOrDefault();
+                var registrationDetails = UnitOfWork.Repository<Entities.RegistrationDetails>().Read()?.FirstOrDefault();
                 UnitOfWork.CommitTransaction();
 
                 // With no registration row, an empty error object is returned, the same shape as
                 // after an exception.
-                if (null == deviceDetails)
+                if (null == registrationDetails)
                 {
                     _logger.Info("GetRegistrationDetails: Existing registration details are null");
                     return new DomainModel.RegistrationError();
                 }
 
-                registrationError.ErrorCode = deviceDetails.StatusCode;
-                registrationError.ErrorMessage = deviceDetails.StatusMessage;
+                registrationError.ErrorCode = registrationDetails.StatusCode;
+                registrationError.ErrorMessage = registrationDetails.StatusMessage;
             }
             catch (Exception ex)
             {
@@ -514,10 +514,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var deviceDetails = UnitOfWork.Repository<Entities.RegistrationDetails>().Read()?.FirstOrDefault();
+                var registrationDetails = UnitOfWork.Repository<Entities.RegistrationDetails>().Read()?.FirstOrDefault();
                 UnitOfWork.CommitTransaction();
 
-                if (null == deviceDetails)
+                if (null == registrationDetails)
                 {
                     _logger.Info("GetRegistrationDetails: Existing registration details are null");
                     return new DomainModel.RegisterResponse();
@@ -526,10 +526,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // here. The modified time is kept as a Unix timestamp and converted.
                 return new DomainModel.RegisterResponse()
                 {
-                    ConnectionString = DecryptSaString(deviceDetails.ConnectionString),
-                    RegistrationId = DecryptSaString(deviceDetails.RegistrationId),
-                    IsAnonymousRegistration = deviceDetails.IsAnonymousRegistration,
-                    ModifiedDate = deviceDetails.ModifiedTimeUnixFormat.ConvertToSystemDateTimeFromUnixTimeStamp()
+                    ConnectionString = DecryptSaString(registrationDetails.ConnectionString),
+                    RegistrationId = DecryptSaString(registrationDetails.RegistrationId),
+                    IsAnonymousRegistration = registrationDetails.IsAnonymousRegistration,
+                    ModifiedDate = registrationDetails.ModifiedTimeUnixFormat.ConvertToSystemDateTimeFromUnixTimeStamp()
                 };
             }
             catch (Exception ex)
@@ -623,10 +623,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// <returns></returns>
         public DomainModel.MyAccountDetails GetMyAccountDetails()
         {
-            var myAccDetails = GetRegistrationDetails();
+            var registration = GetRegistrationDetails();
             // Account details are read only for a non-anonymous registration with an id. Anonymous
             // or unregistered devices get null.
-            if (!myAccDetails.IsAnonymousRegistration && !string.IsNullOrEmpty(myAccDetails.RegistrationId))
+            if (!registration.IsAnonymousRegistration && !string.IsNullOrEmpty(registration.RegistrationId))
             {
                 return GetMyAccountDetailsForRegistration();
             }
@@ -645,20 +645,20 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // An empty object is the result when there is no row or no refresh token, so an
                 // access token stored without a refresh token is never returned.
                 DomainModel.MyAccountDetails myAccountDetails = new();
-                var myaccountDetails = UnitOfWork.Repository<Entities.MyAccountDetails>().Read()?.FirstOrDefault();
+                var storedAccountDetails = UnitOfWork.Repository<Entities.MyAccountDetails>().Read()?.FirstOrDefault();
                 UnitOfWork.CommitTransaction();
-                if (myaccountDetails != null && !string.IsNullOrEmpty(myaccountDetails.RefreshToken))
+                if (storedAccountDetails != null && !string.IsNullOrEmpty(storedAccountDetails.RefreshToken))
                 {
                     // All three tokens are stored encrypted, and a null or empty one is passed
                     // through as it is.
                     myAccountDetails = new DomainModel.MyAccountDetails()
                     {
-                        RefereshToken = this.DecryptSaString(myaccountDetails.RefreshToken),
-                        AccessToken = this.DecryptSaString(myaccountDetails.AccessToken),
-                        IdToken = this.DecryptSaString(myaccountDetails.IdToken),
-                        ModifiedTime = myaccountDetails.ModifiedTimeUnixFormat.ConvertToSystemDateTimeFromUnixTimeStamp(),
-                        RefreshTokenModifiedTime = myaccountDetails.RefreshTokenModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp(),
-                        IsTdAccount = myaccountDetails.IsTDAccount
+                        RefereshToken = this.DecryptSaString(storedAccountDetails.RefreshToken),
+                        AccessToken = this.DecryptSaString(storedAccountDetails.AccessToken),
+                        IdToken = this.DecryptSaString(storedAccountDetails.IdToken),
+                        ModifiedTime = storedAccountDetails.ModifiedTimeUnixFormat.ConvertToSystemDateTimeFromUnixTimeStamp(),
+                        RefreshTokenModifiedTime = storedAccountDetails.RefreshTokenModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp(),
+                        IsTdAccount = storedAccountDetails.IsTDAccount
                     };
                 }
                 return myAccountDetails;
