@@ -309,7 +309,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     proxyDetails.ProxyUserName = DecryptSaString(proxySettings.UserName);
                     // Authentication is inferred from a non-empty stored user name; the check is
                     // made on the stored value, not the decrypted one.
-                    proxyDetails.IsAuthenticationRequired = !string.IsNullOrEmpty(proxySettings.UserName) ? true : false;
+                    proxyDetails.IsAuthenticationRequired = !string.IsNullOrEmpty(proxySettings.UserName);
                     proxyDetails.ProxySecretCode = DecryptSaString(proxySettings.Password);
                     proxyDetails.ProxyOption = EnumUtility<EProxyOption>.TryParse(proxySettings.ProxyType, EProxyOption.NoProxy);
                     proxyDetails.ModifiedTime = proxySettings.ModifiedTimeUnixFormat.ConvertToSystemDateTimeFromUnixTimeStamp();
@@ -343,19 +343,18 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 UnitOfWork.CommitTransaction();
                 if (cdmData != null)
                 {
-                    var data = cdmData ?? cdmData.ToList();
-                    if (data.Any())
+                    if (cdmData.Any())
                     {
                         dataMigration.AddRange(
-                            data.Select<Entities.DataMigration, Torritix.DordeTor.Client.DomainModel.CdmDataMigration>(
+                            cdmData.Select<Entities.DataMigration, Torritix.DordeTor.Client.DomainModel.CdmDataMigration>(
                                 delegate (Entities.DataMigration data)
                                 {
                                     return new Torritix.DordeTor.Client.DomainModel.CdmDataMigration()
                                     {
                                         Id = data.Id,
                                         ComponentType = EnumUtility<ECdmReqMsg>.Parse(data.ComponentType),
-                                        EndDate = (data.EndDate > 0) ? Convert.ToInt64(data.EndDate).ConvertToSystemDateTimeFromUnixTimeStamp() : DateTime.MinValue,
-                                        StartDate = (data.StartDate > 0) ? Convert.ToInt64(data.StartDate).ConvertToSystemDateTimeFromUnixTimeStamp() : DateTime.MinValue,
+                                        EndDate = (data.EndDate > 0) ? data.EndDate.ConvertToSystemDateTimeFromUnixTimeStamp() : DateTime.MinValue,
+                                        StartDate = (data.StartDate > 0) ? data.StartDate.ConvertToSystemDateTimeFromUnixTimeStamp() : DateTime.MinValue,
                                         SourcePC = data.SourcePC,
                                         TimeElapsedInSeconds = data.TimeElapsedInSeconds,
                                         MigrationStatus = EnumUtility<ECdmReqMsg>.Parse(data.MigrationStatus),
