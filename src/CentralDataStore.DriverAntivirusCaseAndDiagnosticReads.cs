@@ -33,10 +33,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var driverScan = UnitOfWork.Repository<Entities.DriverScan>().Read().ToList() ?? new List<Entities.DriverScan>();
+                var storedScans = UnitOfWork.Repository<Entities.DriverScan>().Read().ToList() ?? new List<Entities.DriverScan>();
                 UnitOfWork.CommitTransaction();
 
-                foreach (var scan in driverScan)
+                foreach (var scan in storedScans)
                 {
                     DriverScan drvScan = new DriverScan();
                     scan.CopyTo(drvScan);
@@ -66,13 +66,13 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var driverScan = UnitOfWork.Repository<Entities.DriverScanDetails>().Read().ToList() ?? new List<Entities.DriverScanDetails>();
+                var storedScanDetails = UnitOfWork.Repository<Entities.DriverScanDetails>().Read().ToList() ?? new List<Entities.DriverScanDetails>();
                 UnitOfWork.CommitTransaction();
 
-                foreach (var scan in driverScan)
+                foreach (var scan in storedScanDetails)
                 {
                     DriverScanDetails drvScandetails = new DriverScanDetails();
-                    DriverScan scans = new DriverScan();
+                    DriverScan parentScan = new DriverScan();
                     // A reclassified importance replaces the original level on the entity before
                     // CopyTo runs. The mapped object therefore carries the reclassified value, so
                     // this assignment has to come before the copy.
@@ -82,9 +82,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     }
                     // The parent scan is copied into its own object and attached after the detail
                     // copy, so the attached DriverScan is always this fresh instance.
-                    scan.DriverScan.CopyTo(scans);
+                    scan.DriverScan.CopyTo(parentScan);
                     scan.CopyTo(drvScandetails);
-                    drvScandetails.DriverScan = scans;
+                    drvScandetails.DriverScan = parentScan;
                     // RecordID is assigned explicitly after CopyTo, so the entity's id always ends
                     // up on the result.
                     drvScandetails.RecordID = scan.RecordID;
@@ -261,22 +261,22 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// <returns>List of driver id details</returns>
         public List<string> GetDriverDetailsForInstalledDrivers()
         {
-            var driverId = new List<string>();
+            var driverIds = new List<string>();
             try
             {
                 UnitOfWork.BeginTransaction();
                 // There is one id per install row, so a driver installed more than once appears
                 // more than once. If any row lacks scan details the query throws, and an empty
                 // list is returned.
-                driverId = UnitOfWork.Repository<Entities.DriverInstall>().Read().Select(x => x.DriverScanDetails.DriverId).ToList();
+                driverIds = UnitOfWork.Repository<Entities.DriverInstall>().Read().Select(x => x.DriverScanDetails.DriverId).ToList();
                 UnitOfWork.CommitTransaction();
-                return driverId;
+                return driverIds;
             }
             catch (Exception ex)
             {
                 _logger.Error("An exception occurred during fetching details in GetDriverDetailsForInstalledDrivers : " + ex.Message);
                 UnitOfWork.RollbackTransaction();
-                return driverId;
+                return driverIds;
             }
         }
 
@@ -482,7 +482,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// <returns> list of BSOD Alert Details</returns>
         public List<DomainModel.BsodAlertDetails> GetBsodAlertDetails()
         {
-            List<DomainModel.BsodAlertDetails> BsodAlertDetails = new List<DomainModel.BsodAlertDetails>();
+            List<DomainModel.BsodAlertDetails> bsodAlertDetailsList = new List<DomainModel.BsodAlertDetails>();
             try
             {
                 UnitOfWork.BeginTransaction();
@@ -496,7 +496,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // The stored timestamp is a Unix time value and is converted to a system
                     // DateTime for the domain model.
                     BsodAlertDetailInfo.BsodTimeStamp = bsodAlert.BsodTimeStamp.ConvertToSystemDateTimeFromUnixTimeStamp();
-                    BsodAlertDetails.Add(BsodAlertDetailInfo);
+                    bsodAlertDetailsList.Add(BsodAlertDetailInfo);
                 }
             }
             catch (Exception ex)
@@ -504,7 +504,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 _logger.Error("An exception occured during retrieving the cleanfiles details : " + ex.Message);
                 UnitOfWork.RollbackTransaction();
             }
-            return BsodAlertDetails;
+            return bsodAlertDetailsList;
         }
 
         /// <summary>
