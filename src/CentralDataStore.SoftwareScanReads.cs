@@ -278,12 +278,12 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         {
             // Returns null when no record has the given id or when the read fails. Callers must
             // handle null.
-            CleanFile CleanFileDetailsInfo = null;
+            CleanFile cleanFile = null;
             try
             {
                 UnitOfWork.BeginTransaction();
-                IEnumerable<CleanFile> CleanFileDetails = this.UnitOfWork.Repository<CleanFile>().Read();
-                CleanFileDetailsInfo = CleanFileDetails?.FirstOrDefault(x => x.Id == cleanfileId);
+                IEnumerable<CleanFile> cleanFiles = this.UnitOfWork.Repository<CleanFile>().Read();
+                cleanFile = cleanFiles?.FirstOrDefault(x => x.Id == cleanfileId);
                 UnitOfWork.CommitTransaction();
             }
             catch (Exception exception)
@@ -291,7 +291,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 this._logger.Error("An exception occured while retrieving the cleanfiles details : " + exception.Message);
                 UnitOfWork.RollbackTransaction();
             }
-            return CleanFileDetailsInfo;
+            return cleanFile;
         }
 
         /// <summary>
