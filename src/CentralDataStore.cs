@@ -307,12 +307,12 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // Preferences are matched on the enum member name as text, so renaming an
                 // EPreference member hides its stored row. With duplicate keys, the first row read
                 // wins.
-                var preferences = UnitOfWork.Repository<Entities.Preferences>().Read()?.FirstOrDefault(x => x.Key == preference.ToString());
+                var storedPreference = UnitOfWork.Repository<Entities.Preferences>().Read()?.FirstOrDefault(x => x.Key == preference.ToString());
                 UnitOfWork.CommitTransaction();
 
-                if (null != preferences)
+                if (null != storedPreference)
                 {
-                    return preferences.Value;
+                    return storedPreference.Value;
                 }
             }
             catch (Exception ex)
@@ -333,11 +333,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var appSettings = UnitOfWork.Repository<Entities.AppSettings>().Read()?.FirstOrDefault(x => x.Key == EAppSetting.EncryptDecryptKey.ToString());
+                var keySetting = UnitOfWork.Repository<Entities.AppSettings>().Read()?.FirstOrDefault(x => x.Key == EAppSetting.EncryptDecryptKey.ToString());
                 UnitOfWork.CommitTransaction();
                 // The stored value is returned as it is, with no decryption and no default. A
                 // missing row gives null here, while a failed read gives an empty string.
-                return appSettings?.Value;
+                return keySetting?.Value;
             }
             catch (Exception ex)
             {
