@@ -299,15 +299,15 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         {
             if (source == DomainModel.EScanSource.Local || source == DomainModel.EScanSource.Unknown)
             {
-                return "MANUAL";
+                return CentralDataConstants.ManualContext;
             }
             else if (source == DomainModel.EScanSource.ADS)
             {
-                return "SCHEDULED";
+                return CentralDataConstants.ScheduledLaunchContext;
             }
             else if (source == DomainModel.EScanSource.AMCaaS)
             {
-                return "WEB";
+                return CentralDataConstants.EsupportWebContext;
             }
             else if (source == DomainModel.EScanSource.Remote)
             {

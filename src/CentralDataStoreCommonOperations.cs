@@ -32,7 +32,7 @@ public partial class CentralDataStore
             // clean details exist.
             List<ScanResult> scanResults = cleanDNFixDetails.Select(cleanFileDetail => new ScanResult
             {
-                ScanName = "Remove Viruses and Malware",
+                ScanName = CentralDataConstants.SecurityForHB,
                 Type = string.IsNullOrEmpty(cleanDataScan.DIY) ? EScanType.SCAN.ToString() : cleanDataScan.DIY,
                 Triggered = GetLaunchContext(cleanDataScan.LaunchContext),
                 FinalResult = (!string.IsNullOrEmpty(fixDataScan.Status)) ? GetSREScanFinalResult(fixDataScan.Status) : GetSREScanFinalResult(cleanDataScan.Status),
@@ -57,7 +57,7 @@ public partial class CentralDataStore
     {
         ScanResult scanresult = new()
         {
-            ScanName = "Remove Viruses and Malware",
+            ScanName = CentralDataConstants.SecurityForHB,
             Type = string.IsNullOrEmpty(cleanDataScan.DIY) ? EScanType.SCAN.ToString().ToLower() : cleanDataScan.DIY,
             Triggered = GetLaunchContext(cleanDataScan.LaunchContext),
             FinalResult = GetSREScanFinalResult(cleanDataScan.Status),
@@ -87,9 +87,9 @@ public partial class CentralDataStore
             // Any status containing COMPLETE, such as "completed_with_errors", collapses to
             // "COMPLETE". Other statuses are upper-cased, and null or empty becomes an empty
             // string.
-            if (finalStatus.Contains("COMPLETE", StringComparison.CurrentCultureIgnoreCase))
+            if (finalStatus.Contains(CentralDataConstants.ScanStatusComplete, StringComparison.CurrentCultureIgnoreCase))
             {
-                return "COMPLETE";
+                return CentralDataConstants.ScanStatusComplete;
             }
             return finalStatus.ToUpper();
         }
