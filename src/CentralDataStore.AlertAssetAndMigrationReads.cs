@@ -356,15 +356,15 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // Rows are read newest-ID first, so the most recent checksum of the requested type
                 // is returned. The type is matched against the enum's name string, so renaming an
                 // EDriverType member stops older rows from matching.
-                var retaildata = UnitOfWork.Repository<CheckSumDetails>().Read()?.OrderByDescending(x => x.ID).FirstOrDefault(x => x.Type == heartBeatdata.ToString());
+                var latestCheckSum = UnitOfWork.Repository<CheckSumDetails>().Read()?.OrderByDescending(x => x.ID).FirstOrDefault(x => x.Type == heartBeatdata.ToString());
                 UnitOfWork.CommitTransaction();
-                if (retaildata == null)
+                if (latestCheckSum == null)
                 {
                     return string.Empty;
                 }
                 else
                 {
-                    return retaildata.CheckSumValue.ToString();
+                    return latestCheckSum.CheckSumValue.ToString();
                 }
             }
             catch (Exception ex)
@@ -494,7 +494,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         {
             // Callers always get a non-null DriverScan; when no completed scan exists it holds
             // only default values.
-            DomainModel.DriverUpdate.DriverScan driverScan = new DomainModel.DriverUpdate.DriverScan();
+            DomainModel.DriverUpdate.DriverScan lastCompletedScan = new DomainModel.DriverUpdate.DriverScan();
             try
             {
                 UnitOfWork.BeginTransaction();
@@ -502,7 +502,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     .Where(x => x.Status == EDriverScanStatus.Completed.ToString()).OrderByDescending(x => x.ModifiedTime).Take(1).FirstOrDefault();
                 if (driverscan != null)
                 {
-                    driverScan = new DomainModel.DriverUpdate.DriverScan()
+                    lastCompletedScan = new DomainModel.DriverUpdate.DriverScan()
                     {
                         AvailableDriversForUpdate = driverscan.AvailableDriversForUpdate,
                         LaunchContext = (ELaunchContext)Enum.Parse(typeof(ELaunchContext), driverscan.LaunchContext),
@@ -521,7 +521,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 _logger.Error("An exception occurred during Reading the driver scan data from table : " + ex.Message);
                 UnitOfWork.RollbackTransaction();
             }
-            return driverScan;
+            return lastCompletedScan;
         }
     }
 }

@@ -120,12 +120,12 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var installDetails = UnitOfWork.Repository<InstallDetails>().Read()?.FirstOrDefault()?.ProjectType;
+                var projectType = UnitOfWork.Repository<InstallDetails>().Read()?.FirstOrDefault()?.ProjectType;
                 UnitOfWork.CommitTransaction();
 
                 // Only the commercial project type gets the commercial list; any other value gets
                 // the default list. A failure leaves the list empty.
-                supportedLanguages = installDetails == EProjectType.Commercial.ToString()
+                supportedLanguages = projectType == EProjectType.Commercial.ToString()
                     ? ApplicationConstants.SupportedLanguagesCommercial.ToList()
                     : ApplicationConstants.SupportedLanguages.ToList();
             }

@@ -21,16 +21,16 @@ public partial class CentralDataStore
     private List<ScanResult> FixScan(AntiVirus cleanDataScan, AntiVirus fixDataScan, List<ScanResult> softwareScanDetails)
     {
         // Clean and Fix Scan Results
-        var cleanDNFixDetails = cleanDataScan == null ? null : UnitOfWork.Repository<AntiVirusDetails>().Read()?.Where(x => x.AntiVirus.Id == cleanDataScan.Id);
+        var cleanScanDetails = cleanDataScan == null ? null : UnitOfWork.Repository<AntiVirusDetails>().Read()?.Where(x => x.AntiVirus.Id == cleanDataScan.Id);
         // ToList runs the query once just to count it, and the Select below runs it again. The
         // result is added only when at least one detail row exists for the clean scan.
-        if (cleanDNFixDetails != null && cleanDNFixDetails.ToList().Count > 0)
+        if (cleanScanDetails != null && cleanScanDetails.ToList().Count > 0)
         {
             // Each detail row maps to the same summary built from the two scan records, so only
             // the first is kept. Counts detected come from the clean scan and counts deleted from
             // the fix scan. fixDataScan is dereferenced here, so it must not be null whenever
             // clean details exist.
-            List<ScanResult> scanResults = cleanDNFixDetails.Select(cleanFileDetail => new ScanResult
+            List<ScanResult> scanResults = cleanScanDetails.Select(cleanFileDetail => new ScanResult
             {
                 ScanName = CentralDataConstants.SecurityForHB,
                 Type = string.IsNullOrEmpty(cleanDataScan.DIY) ? EScanType.SCAN.ToString() : cleanDataScan.DIY,
