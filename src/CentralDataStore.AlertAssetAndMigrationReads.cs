@@ -35,9 +35,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // The filter is deferred: it is evaluated only when the caller enumerates the
                 // result, so "the last hour" is measured at enumeration time and any exception
                 // thrown then escapes this try block.
-                var ret = details?.Where(x => x.AlertTimeStamp.ConvertToSystemDateTimeFromUnixTimeStamp() > DateTime.Now.AddHours(-1)
+                return details?.Where(x => x.AlertTimeStamp.ConvertToSystemDateTimeFromUnixTimeStamp() > DateTime.Now.AddHours(-1)
                                      && x.AlertRecommendations != null && x.AlertRecommendations.RecommendationStatus != ERecommendationStatus.Undefined);
-                return ret;
             }
             catch (Exception ex)
             {

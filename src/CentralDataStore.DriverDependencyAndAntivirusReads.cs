@@ -352,21 +352,19 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         // Each pass uses its own PrimaryScan record and the first FixScan row saved
                         // after it and before the next PrimaryScan row, so every qualifying scan
                         // yields its own history entry.
-                        var latestPrimaryScanRecord = antiVirusScanRecord;
-
                         var nextScanRecord = UnitOfWork.Repository<Entities.AntiVirus>().Read()
                                 ?.FirstOrDefault(x => (x.ScanType == EScanType.FixScan.ToString() || x.ScanType == EScanType.PrimaryScan.ToString()) && x.Id > antiVirusScanRecord.Id);
-                        var latestFixScanRecord = nextScanRecord?.ScanType == EScanType.FixScan.ToString() ? nextScanRecord : null;
+                        var fixScanRecord = nextScanRecord?.ScanType == EScanType.FixScan.ToString() ? nextScanRecord : null;
 
                         // When such a FixScan row exists, the primary and fix records are combined.
                         // Otherwise only the primary record feeds the history.
-                        if (latestFixScanRecord != null)
+                        if (fixScanRecord != null)
                         {
-                            antiVirusScanHistoryList = FixScan(latestPrimaryScanRecord, latestFixScanRecord, antiVirusScanHistoryList);
+                            antiVirusScanHistoryList = FixScan(antiVirusScanRecord, fixScanRecord, antiVirusScanHistoryList);
                         }
                         else
                         {
-                            antiVirusScanHistoryList = AntivirusScan(latestPrimaryScanRecord, antiVirusScanHistoryList);
+                            antiVirusScanHistoryList = AntivirusScan(antiVirusScanRecord, antiVirusScanHistoryList);
                         }
                     }
                 }

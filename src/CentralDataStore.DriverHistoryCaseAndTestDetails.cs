@@ -270,7 +270,6 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     {
                         foreach (var item in temp)
                         {
-                            var componentDescription = item.Description;
                             deviceTestDetailsList.Add(new DomainModel.DeviceTestDetails()
                             {
                                 Component = item.Description,
@@ -278,7 +277,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                                 ResultKey = item.DeviceResultKey,
                                 TestName = item.TestName,
                                 ComponentKey = item.Type,
-                                SummarizedTestErrorDetails = item.DeviceResult.ToLower() != "passed" ? (GetSummarizedTestErrorDetails(componentDescription, diagHistoryDetailsNonPassed.ToList(), getDiagHistoryDetail)) : null
+                                SummarizedTestErrorDetails = item.DeviceResult.ToLower() != "passed" ? (GetSummarizedTestErrorDetails(item.Description, diagHistoryDetailsNonPassed.ToList(), getDiagHistoryDetail)) : null
                             });
                         }
                     }
