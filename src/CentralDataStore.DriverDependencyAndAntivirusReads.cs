@@ -35,9 +35,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     .Join(
                         UnitOfWork.Repository<Entities.DriverScanDetails>().Read().Where(x => x.IsBSodCausing==false),
 
-                                scndet => scndet.ID,
-                                dvrdata => dvrdata.DriverScan.ID,
-                                (scndet, dvrdata) => new { driverDetails = dvrdata }
+                                scan => scan.ID,
+                                driverRow => driverRow.DriverScan.ID,
+                                (scan, driverRow) => new { driverDetails = driverRow }
                                         )
                         .Select(x => new DomainModel.DriverUpdate.DriverScanDetails
                         {

@@ -37,7 +37,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // scans first.
                 var driverScanDetails = UnitOfWork.Repository<DriverScan>().Read().Where(d => d.Status == EDriverScanStatus.Success.ToString())
                     .OrderByDescending(x => x.ID).Join(UnitOfWork.Repository<DriverScanDetails>().Read().Where(x => x.IsBSodCausing == false),
-                    scndet => scndet.ID, dvrdata => dvrdata.DriverScan.ID, (scndet, dvrdata) => new { driverDetails = dvrdata }).Select(x => new Torritix.DordeTor.Client.DomainModel.DriverUpdate.DriverScanDetails()
+                    scan => scan.ID, driverRow => driverRow.DriverScan.ID, (scan, driverRow) => new { driverDetails = driverRow }).Select(x => new Torritix.DordeTor.Client.DomainModel.DriverUpdate.DriverScanDetails()
                     {
                         DriverTorritixVersion = x.driverDetails.DriverTorritixVersion,
                         DriverId = x.driverDetails.DriverId,
@@ -122,7 +122,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // nothing and an empty list comes back.
                 var driverScanDetails = UnitOfWork.Repository<DriverScan>().Read().Where(d => d.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp() >= DateTime.Now.AddDays(-7) && d.Status == EDriverScanStatus.Success.ToString())
                     .OrderByDescending(x => x.ID).Take(1).Join(UnitOfWork.Repository<DriverScanDetails>().Read().Where(x => x.IsBSodCausing == false),
-                    scndet => scndet.ID, dvrdata => dvrdata.DriverScan.ID, (scndet, dvrdata) => new { driverDetails = dvrdata }).Select(x => new Torritix.DordeTor.Client.DomainModel.DriverUpdate.DriverScanDetails()
+                    scan => scan.ID, driverRow => driverRow.DriverScan.ID, (scan, driverRow) => new { driverDetails = driverRow }).Select(x => new Torritix.DordeTor.Client.DomainModel.DriverUpdate.DriverScanDetails()
                     {
                         DriverTorritixVersion = x.driverDetails.DriverTorritixVersion,
                         DriverId = x.driverDetails.DriverId,
@@ -210,7 +210,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // of crash-causing drivers are still left out.
                 var driverScanDetails = UnitOfWork.Repository<DriverScan>().Read().Where(d => d.ScanType == scanSource.ToString() && d.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp() >= DateTime.Now.AddDays(-7))
                     .OrderByDescending(x => x.ID).Take(1).Join(UnitOfWork.Repository<DriverScanDetails>().Read().Where(x => x.IsBSodCausing == false),
-                    scndet => scndet.ID, dvrdata => dvrdata.DriverScan.ID, (scndet, dvrdata) => new { driverDetails = dvrdata }).Select(x => new Torritix.DordeTor.Client.DomainModel.DriverUpdate.DriverScanDetails()
+                    scan => scan.ID, driverRow => driverRow.DriverScan.ID, (scan, driverRow) => new { driverDetails = driverRow }).Select(x => new Torritix.DordeTor.Client.DomainModel.DriverUpdate.DriverScanDetails()
                     {
                         DriverTorritixVersion = x.driverDetails.DriverTorritixVersion,
                         DriverId = x.driverDetails.DriverId,
