@@ -123,24 +123,24 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         private DomainModel.DriverUpdate.UpdateDependency GetDriverDependencyDetails(long recordId)
         {
             var driverDepencyRecords = UnitOfWork.Repository<Entities.DriverDependency>().Read();
-            Entities.DriverDependency data = driverDepencyRecords?.FirstOrDefault(x => x.DriverDetailsID.RecordID == recordId);
-            var UpdateDependency = new DomainModel.DriverUpdate.UpdateDependency();
-            if (data != null)
+            Entities.DriverDependency dependency = driverDepencyRecords?.FirstOrDefault(x => x.DriverDetailsID.RecordID == recordId);
+            var updateDependency = new DomainModel.DriverUpdate.UpdateDependency();
+            if (dependency != null)
             {
                 // Each field is stored as comma-separated GUIDs. A null or empty field becomes an
                 // empty list. Any segment that is not a valid GUID, including one left by a
                 // trailing comma, makes Guid.Parse throw out to the caller's transaction handler.
-                UpdateDependency.RequiredBy = (string.IsNullOrEmpty(data.RequiredBy))
+                updateDependency.RequiredBy = (string.IsNullOrEmpty(dependency.RequiredBy))
                     ? new List<Guid>()
-                    : data.RequiredBy.Split(',').Select(s => Guid.Parse(s)).ToList<Guid>();
-                UpdateDependency.Requires = (string.IsNullOrEmpty(data.Requires))
+                    : dependency.RequiredBy.Split(',').Select(s => Guid.Parse(s)).ToList();
+                updateDependency.Requires = (string.IsNullOrEmpty(dependency.Requires))
                     ? new List<Guid>()
-                    : data.Requires.Split(',').Select(s => Guid.Parse(s)).ToList<Guid>();
-                UpdateDependency.Roots = (string.IsNullOrEmpty(data.Roots))
+                    : dependency.Requires.Split(',').Select(s => Guid.Parse(s)).ToList();
+                updateDependency.Roots = (string.IsNullOrEmpty(dependency.Roots))
                     ? new List<Guid>()
-                    : data.Roots.Split(',').Select(s => Guid.Parse(s)).ToList<Guid>();
+                    : dependency.Roots.Split(',').Select(s => Guid.Parse(s)).ToList();
             }
-            return UpdateDependency;
+            return updateDependency;
         }
         #region Dashboard - Software Scan
         /// <summary>
