@@ -208,19 +208,19 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             // Both async warranty calls are blocked on synchronously. ConfigureAwait(false) stops
             // the continuation from needing the calling context, which would otherwise risk a
             // deadlock on a UI thread.
-            var getWarrantyInfoAsyncSync = GetWarrantyAsync().ConfigureAwait(false).GetAwaiter().GetResult();
-            var getWarrantyInfoListAsyncSync = GetWarrantyListAsync().ConfigureAwait(false).GetAwaiter().GetResult();
+            var warranty = GetWarrantyAsync().ConfigureAwait(false).GetAwaiter().GetResult();
+            var warrantyList = GetWarrantyListAsync().ConfigureAwait(false).GetAwaiter().GetResult();
             // An entitlement counts only if its service level code is EXCL, it has not expired as
             // of local now, and its status reads "Active". The code and status comparisons ignore
             // case.
-            var userWarrantyInfo = getWarrantyInfoListAsyncSync?.FirstOrDefault(x => string.Equals(x.ServiceLevelCode, DomainModel.EExclusiveEntitlementType.EXCL.ToString(), StringComparison.InvariantCultureIgnoreCase)
+            var activeExclusiveEntitlement = warrantyList?.FirstOrDefault(x => string.Equals(x.ServiceLevelCode, DomainModel.EExclusiveEntitlementType.EXCL.ToString(), StringComparison.InvariantCultureIgnoreCase)
                                                                           && x.ExpiryDate >= DateTime.Now && string.Equals(x.StatusDescription, "Active", StringComparison.InvariantCultureIgnoreCase));
 
             // The user is a plus user if the warranty status is ProPlus or ProSupportPlus, or if
             // an active EXCL entitlement exists. A null warranty alone does not rule out the
             // entitlement path.
-            if (getWarrantyInfoAsyncSync != null && ((getWarrantyInfoAsyncSync.Status == DomainModel.EWarrantyStatus.ProPlus || getWarrantyInfoAsyncSync.Status == DomainModel.EWarrantyStatus.ProSupportPlus)
-                                                    || userWarrantyInfo != null))
+            if (warranty != null && ((warranty.Status == DomainModel.EWarrantyStatus.ProPlus || warranty.Status == DomainModel.EWarrantyStatus.ProSupportPlus)
+                                                    || activeExclusiveEntitlement != null))
             {
                 return true;
             }
@@ -262,13 +262,13 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                                                                           Select(g => g.FirstOrDefault());
                     // Failed entries come first, so the returned list keeps failures ahead of
                     // passes.
-                    var temp = diagHistoryDetailsNonPassed.ToList();
+                    var orderedDeviceDetails = diagHistoryDetailsNonPassed.ToList();
 
-                    temp.AddRange(diagHistoryDetailPassed);
+                    orderedDeviceDetails.AddRange(diagHistoryDetailPassed);
 
-                    if (temp.Count > 0)
+                    if (orderedDeviceDetails.Count > 0)
                     {
-                        foreach (var item in temp)
+                        foreach (var item in orderedDeviceDetails)
                         {
                             deviceTestDetailsList.Add(new DomainModel.DeviceTestDetails()
                             {
