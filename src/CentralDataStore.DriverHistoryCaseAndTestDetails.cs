@@ -241,10 +241,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // Detail rows belong to this scan only when all six fields of their parent
                     // result match the given history entry. A mismatch in any one of them, such as
                     // ScanSource, drops the row.
-                    var getDiagHistoryDetail = diagHistoryDetail.Where(a => a.HardwareDiagResults.ModifiedTime == diagHistory.ModifiedTime && a.HardwareDiagResults.ScanSource == diagHistory.ScanSource && a.HardwareDiagResults.ScriptDuration == diagHistory.ScriptDuration
+                    var scanDetails = diagHistoryDetail.Where(a => a.HardwareDiagResults.ModifiedTime == diagHistory.ModifiedTime && a.HardwareDiagResults.ScanSource == diagHistory.ScanSource && a.HardwareDiagResults.ScriptDuration == diagHistory.ScriptDuration
                                                && a.HardwareDiagResults.ScriptResult == diagHistory.ScriptResult && a.HardwareDiagResults.ScriptResultKey == diagHistory.ScriptResultKey && a.HardwareDiagResults.IndividualScanType == diagHistory.IndividualScanType);
                     //Get non passed device list
-                    var diagHistoryDetailsNonPassed = getDiagHistoryDetail.Where(x => !x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase));
+                    var diagHistoryDetailsNonPassed = scanDetails.Where(x => !x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase));
                     if (diagHistoryDetailsNonPassed.Any())
                     {
                         // Failures are reduced to one entry per DeviceId and then one per
@@ -254,10 +254,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                                                                     Select(g => g.FirstOrDefault()).ToList();
                     }
                     //Get passed device list excluding non passed list
-                    var diagHistoryDetailPassed = diagHistoryDetailsNonPassed.Any() ? getDiagHistoryDetail.Where(x => x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase)
+                    var diagHistoryDetailPassed = diagHistoryDetailsNonPassed.Any() ? scanDetails.Where(x => x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase)
                                                                  && !diagHistoryDetailsNonPassed.Any(y => y.Description == x.Description)).GroupBy(x => x.DeviceId)
                                                                       .Select(g => g.FirstOrDefault()).GroupBy(x => x.Description).Select(g => g.FirstOrDefault()) :
-                                                    getDiagHistoryDetail.Where(x => x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase)).GroupBy(x => x.DeviceId)
+                                                    scanDetails.Where(x => x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase)).GroupBy(x => x.DeviceId)
                                                                         .Select(g => g.FirstOrDefault()).GroupBy(x => x.Description).
                                                                           Select(g => g.FirstOrDefault());
                     // Failed entries come first, so the returned list keeps failures ahead of
@@ -277,7 +277,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                                 ResultKey = item.DeviceResultKey,
                                 TestName = item.TestName,
                                 ComponentKey = item.Type,
-                                SummarizedTestErrorDetails = item.DeviceResult.ToLower() != "passed" ? (GetSummarizedTestErrorDetails(item.Description, diagHistoryDetailsNonPassed.ToList(), getDiagHistoryDetail)) : null
+                                SummarizedTestErrorDetails = item.DeviceResult.ToLower() != "passed" ? (GetSummarizedTestErrorDetails(item.Description, diagHistoryDetailsNonPassed.ToList(), scanDetails)) : null
                             });
                         }
                     }
@@ -320,7 +320,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// Get summarized test error details
         /// </summary>
         private List<DomainModel.TestErrorDetails> GetSummarizedTestErrorDetails(string description, List<DomainModel.HardwareDiagResultDetails> failedDeviceList,
-            IEnumerable<DomainModel.HardwareDiagResultDetails> getDiagHistoryDetail)
+            IEnumerable<DomainModel.HardwareDiagResultDetails> scanDetails)
         {
             List<DomainModel.TestErrorDetails> summarizedTestErrorDetails = new List<DomainModel.TestErrorDetails>();
             if (failedDeviceList != null && failedDeviceList.Count > 0)
@@ -335,7 +335,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     {
                         // GetSummarizedDetails is called once per matching failed entry, so
                         // duplicate descriptions would add their details more than once.
-                        summarizedTestErrorDetails.AddRange(GetSummarizedDetails(device, getDiagHistoryDetail));
+                        summarizedTestErrorDetails.AddRange(GetSummarizedDetails(device, scanDetails));
                     });
                 }
                 else

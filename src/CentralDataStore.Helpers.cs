@@ -29,7 +29,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
     public partial class CentralDataStore : IAgentPlugin, ICentralDataStore
     {
         #region Private Methods
-        private List<TestErrorDetails> GetSummarizedDetails(string device, IEnumerable<HardwareDiagResultDetails> getDiagHistoryDetail)
+        private List<TestErrorDetails> GetSummarizedDetails(string device, IEnumerable<HardwareDiagResultDetails> scanDetails)
         {
             List<TestErrorDetails> summarizedDetails = new();
 
@@ -40,17 +40,17 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // Any result other than passed or cancelled (case-insensitive) counts as
                     // failed. The device description, by contrast, must match exactly, including
                     // case.
-                    var diagFailedTestDetails = getDiagHistoryDetail.Where(x => x.Description.Equals(device) && !x.TestResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase)
+                    var diagFailedTestDetails = scanDetails.Where(x => x.Description.Equals(device) && !x.TestResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase)
                                                && !x.TestResultKey.Equals("cancelled", StringComparison.CurrentCultureIgnoreCase));
                     if (diagFailedTestDetails != null && diagFailedTestDetails.Any())
                     {
-                        diagFailedTestDetails.ToList().ForEach(dHist =>
+                        diagFailedTestDetails.ToList().ForEach(failedTest =>
                         {
                             // Failed tests without a customer error code are left out of the
                             // summary.
-                            if (!String.IsNullOrEmpty(dHist.CustomerErrorCode))
+                            if (!String.IsNullOrEmpty(failedTest.CustomerErrorCode))
                             {
-                                summarizedDetails.Add(new TestErrorDetails() { Test = dHist.TestName, ErrorCode = dHist.CustomerErrorCode });
+                                summarizedDetails.Add(new TestErrorDetails() { Test = failedTest.TestName, ErrorCode = failedTest.CustomerErrorCode });
                             }
                         });
                     }
@@ -200,10 +200,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
         private void ExcludeSafelistedPup(List<PupGroup> avPupDetails)
         {
-            var safeListedPup = GetAntiVirusSafeListedAvGroups();
-            if (safeListedPup != null && safeListedPup.Count > 0)
+            var safeListedAvGroups = GetAntiVirusSafeListedAvGroups();
+            if (safeListedAvGroups != null && safeListedAvGroups.Count > 0)
             {
-                foreach (string avGroup in safeListedPup)
+                foreach (string avGroup in safeListedAvGroups)
                 {
                     // Removes every group whose name exactly matches a safelisted group; a null
                     // list is left untouched.
