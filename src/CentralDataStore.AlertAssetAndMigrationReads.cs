@@ -47,7 +47,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
         public IEnumerable<AlertDetails> GetLastDeniedAlertDetails()
         {
-            var alertlist = new List<AlertDetails>();
+            var deniedAlerts = new List<AlertDetails>();
             try
             {
                 UnitOfWork.BeginTransaction();
@@ -76,7 +76,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                             alertDetails.AlertRecommendations.RecommendedServiceType = alert.AlertRecommendations.RecommendedServiceType;
                             alertDetails.AlertRecommendations.ReplacebleUnit = alert.AlertRecommendations.ReplacebleUnit;
                         }
-                        alertlist.Add(alertDetails);
+                        deniedAlerts.Add(alertDetails);
                     }
                 }
             }
@@ -85,7 +85,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 _logger.Error("An exception occured while GetLastDeniedAlertDetails : " + ex.Message);
                 UnitOfWork.RollbackTransaction();
             }
-            return alertlist;
+            return deniedAlerts;
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// <returns></returns>
         private List<AlertDetails> GetAlertDomainModel(List<Entities.AlertDetails> alerts)
         {
-            var ret = new List<AlertDetails>();
+            var domainAlerts = new List<AlertDetails>();
             foreach (var entry in alerts)
             {
                 var alertDetails = new AlertDetails();
@@ -195,10 +195,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // instance is left with its defaults.
                     entry.AlertRecommendations.CopyTo(alertDetails.AlertRecommendations);
                 }
-                ret.Add(alertDetails);
+                domainAlerts.Add(alertDetails);
             }
-            _logger.Debug($"GetAlertDomainModel: incoming [{alerts.Count}], outgoing [{ret.Count}]");
-            return ret;
+            _logger.Debug($"GetAlertDomainModel: incoming [{alerts.Count}], outgoing [{domainAlerts.Count}]");
+            return domainAlerts;
         }
 
         /// <summary>

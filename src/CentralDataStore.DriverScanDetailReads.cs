@@ -171,17 +171,17 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         BiosCodeStatus = EnumUtility<EBiosCodeStatus>.TryParse(x.driverDetails.BiosCodeStatus.ToString(), EBiosCodeStatus.Unknown)
                     }).ToList();
                 
-                // installDetails stays an unexecuted query here and is only run by Contains in the
+                // installedRecordIds stays an unexecuted query here and is only run by Contains in the
                 // return below, after CommitTransaction. Moving the return or the commit changes
                 // whether that read happens inside the transaction.
-                var installDetails = UnitOfWork.Repository<DriverInstall>().Read().Where(x => x.InstallationStatus.EqualsAny(EDriverInstallationStatus.Installed.ToString(),
+                var installedRecordIds = UnitOfWork.Repository<DriverInstall>().Read().Where(x => x.InstallationStatus.EqualsAny(EDriverInstallationStatus.Installed.ToString(),
                 EDriverInstallationStatus.InstallationSkippedBiosPwdSet.ToString())).Select(x => x.DriverScanDetails.RecordID);
                 UnitOfWork.CommitTransaction();
                 // Drivers whose scan-detail record already has an install marked Installed or
                 // InstallationSkippedBiosPwdSet are dropped, so a driver skipped because a BIOS
                 // password was set is not offered again. The list is materialized first, so this
-                // filter runs in memory against installDetails.
-                return driverScanDetails.ToList().Where(m => !installDetails.Contains(m.RecordID)).ToList();
+                // filter runs in memory against installedRecordIds.
+                return driverScanDetails.ToList().Where(m => !installedRecordIds.Contains(m.RecordID)).ToList();
             }
             catch (Exception ex)
             {
@@ -260,12 +260,12 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     }).ToList();
                 // This is the same deferred install query as in GetLastScanDriverDetails. It runs
                 // during the Contains calls after the commit.
-                var installDetails = UnitOfWork.Repository<DriverInstall>().Read().Where(x => x.InstallationStatus.EqualsAny(EDriverInstallationStatus.Installed.ToString(),
+                var installedRecordIds = UnitOfWork.Repository<DriverInstall>().Read().Where(x => x.InstallationStatus.EqualsAny(EDriverInstallationStatus.Installed.ToString(),
                 EDriverInstallationStatus.InstallationSkippedBiosPwdSet.ToString())).Select(x => x.DriverScanDetails.RecordID);
                 UnitOfWork.CommitTransaction();
                 // The list is materialized before filtering. Contains goes through the install
                 // query for every remaining driver.
-                return driverScanDetails.ToList().Where(m => !installDetails.Contains(m.RecordID)).ToList();
+                return driverScanDetails.ToList().Where(m => !installedRecordIds.Contains(m.RecordID)).ToList();
             }
             catch (Exception ex)
             {
