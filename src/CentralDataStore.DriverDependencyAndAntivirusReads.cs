@@ -275,7 +275,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// </summary>
         public DomainModel.TorritixPrivacyProtect.McAfeeSubscriptionModel GetMcAfeeSubscriptionModel()
         {
-            DomainModel.TorritixPrivacyProtect.McAfeeSubscriptionModel data = new DomainModel.TorritixPrivacyProtect.McAfeeSubscriptionModel();
+            DomainModel.TorritixPrivacyProtect.McAfeeSubscriptionModel subscriptionModel = new DomainModel.TorritixPrivacyProtect.McAfeeSubscriptionModel();
             try
             {
                 UnitOfWork.BeginTransaction();
@@ -283,7 +283,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 UnitOfWork.CommitTransaction();
                 if (mcAfeeData != null)
                 {
-                    data = AssigningMcAfeeData(mcAfeeData);
+                    subscriptionModel = AssigningMcAfeeData(mcAfeeData);
                 }
             }
             catch (Exception ex)
@@ -291,7 +291,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 _logger.Error("Exception occurred at GetMcAfeeSubscriptionModel:" + ex.Message);
                 UnitOfWork.RollbackTransaction();
             }
-            return data;
+            return subscriptionModel;
         }
         /// <summary>
         /// Unlike the AV details mapping, the string fields here are decrypted without an
