@@ -35,9 +35,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // The filter is deferred: it is evaluated only when the caller enumerates the
                 // result, so "the last hour" is measured at enumeration time and any exception
                 // thrown then escapes this try block.
-                var ret = details?.Where(x => x.AlertTimeStamp.ConvertToSystemDateTimeFromUnixTimeStamp() > DateTime.Now.AddHours(-1)
+                return details?.Where(x => x.AlertTimeStamp.ConvertToSystemDateTimeFromUnixTimeStamp() > DateTime.Now.AddHours(-1)
                                      && x.AlertRecommendations != null && x.AlertRecommendations.RecommendationStatus != ERecommendationStatus.Undefined);
-                return ret;
             }
             catch (Exception ex)
             {
@@ -48,7 +47,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
         public IEnumerable<AlertDetails> GetLastDeniedAlertDetails()
         {
-            var alertlist = new List<AlertDetails>();
+            var deniedAlerts = new List<AlertDetails>();
             try
             {
                 UnitOfWork.BeginTransaction();
@@ -77,7 +76,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                             alertDetails.AlertRecommendations.RecommendedServiceType = alert.AlertRecommendations.RecommendedServiceType;
                             alertDetails.AlertRecommendations.ReplacebleUnit = alert.AlertRecommendations.ReplacebleUnit;
                         }
-                        alertlist.Add(alertDetails);
+                        deniedAlerts.Add(alertDetails);
                     }
                 }
             }
@@ -86,7 +85,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 _logger.Error("An exception occured while GetLastDeniedAlertDetails : " + ex.Message);
                 UnitOfWork.RollbackTransaction();
             }
-            return alertlist;
+            return deniedAlerts;
         }
 
         /// <summary>
@@ -184,7 +183,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// <returns></returns>
         private List<AlertDetails> GetAlertDomainModel(List<Entities.AlertDetails> alerts)
         {
-            var ret = new List<AlertDetails>();
+            var domainAlerts = new List<AlertDetails>();
             foreach (var entry in alerts)
             {
                 var alertDetails = new AlertDetails();
@@ -196,10 +195,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // instance is left with its defaults.
                     entry.AlertRecommendations.CopyTo(alertDetails.AlertRecommendations);
                 }
-                ret.Add(alertDetails);
+                domainAlerts.Add(alertDetails);
             }
-            _logger.Debug($"GetAlertDomainModel: incoming [{alerts.Count}], outgoing [{ret.Count}]");
-            return ret;
+            _logger.Debug($"GetAlertDomainModel: incoming [{alerts.Count}], outgoing [{domainAlerts.Count}]");
+            return domainAlerts;
         }
 
         /// <summary>
@@ -356,15 +355,15 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // Rows are read newest-ID first, so the most recent checksum of the requested type
                 // is returned. The type is matched against the enum's name string, so renaming an
                 // EDriverType member stops older rows from matching.
-                var retaildata = UnitOfWork.Repository<CheckSumDetails>().Read()?.OrderByDescending(x => x.ID).FirstOrDefault(x => x.Type == heartBeatdata.ToString());
+                var latestCheckSum = UnitOfWork.Repository<CheckSumDetails>().Read()?.OrderByDescending(x => x.ID).FirstOrDefault(x => x.Type == heartBeatdata.ToString());
                 UnitOfWork.CommitTransaction();
-                if (retaildata == null)
+                if (latestCheckSum == null)
                 {
                     return string.Empty;
                 }
                 else
                 {
-                    return retaildata.CheckSumValue.ToString();
+                    return latestCheckSum.CheckSumValue.ToString();
                 }
             }
             catch (Exception ex)
@@ -494,7 +493,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         {
             // Callers always get a non-null DriverScan; when no completed scan exists it holds
             // only default values.
-            DomainModel.DriverUpdate.DriverScan driverScan = new DomainModel.DriverUpdate.DriverScan();
+            DomainModel.DriverUpdate.DriverScan lastCompletedScan = new DomainModel.DriverUpdate.DriverScan();
             try
             {
                 UnitOfWork.BeginTransaction();
@@ -502,7 +501,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     .Where(x => x.Status == EDriverScanStatus.Completed.ToString()).OrderByDescending(x => x.ModifiedTime).Take(1).FirstOrDefault();
                 if (driverscan != null)
                 {
-                    driverScan = new DomainModel.DriverUpdate.DriverScan()
+                    lastCompletedScan = new DomainModel.DriverUpdate.DriverScan()
                     {
                         AvailableDriversForUpdate = driverscan.AvailableDriversForUpdate,
                         LaunchContext = (ELaunchContext)Enum.Parse(typeof(ELaunchContext), driverscan.LaunchContext),
@@ -521,7 +520,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 _logger.Error("An exception occurred during Reading the driver scan data from table : " + ex.Message);
                 UnitOfWork.RollbackTransaction();
             }
-            return driverScan;
+            return lastCompletedScan;
         }
     }
 }

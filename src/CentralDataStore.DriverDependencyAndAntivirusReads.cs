@@ -35,9 +35,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     .Join(
                         UnitOfWork.Repository<Entities.DriverScanDetails>().Read().Where(x => x.IsBSodCausing==false),
 
-                                scndet => scndet.ID,
-                                dvrdata => dvrdata.DriverScan.ID,
-                                (scndet, dvrdata) => new { driverDetails = dvrdata }
+                                scan => scan.ID,
+                                driverRow => driverRow.DriverScan.ID,
+                                (scan, driverRow) => new { driverDetails = driverRow }
                                         )
                         .Select(x => new DomainModel.DriverUpdate.DriverScanDetails
                         {
@@ -123,24 +123,24 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         private DomainModel.DriverUpdate.UpdateDependency GetDriverDependencyDetails(long recordId)
         {
             var driverDepencyRecords = UnitOfWork.Repository<Entities.DriverDependency>().Read();
-            Entities.DriverDependency data = driverDepencyRecords?.FirstOrDefault(x => x.DriverDetailsID.RecordID == recordId);
-            var UpdateDependency = new DomainModel.DriverUpdate.UpdateDependency();
-            if (data != null)
+            Entities.DriverDependency dependency = driverDepencyRecords?.FirstOrDefault(x => x.DriverDetailsID.RecordID == recordId);
+            var updateDependency = new DomainModel.DriverUpdate.UpdateDependency();
+            if (dependency != null)
             {
                 // Each field is stored as comma-separated GUIDs. A null or empty field becomes an
                 // empty list. Any segment that is not a valid GUID, including one left by a
                 // trailing comma, makes Guid.Parse throw out to the caller's transaction handler.
-                UpdateDependency.RequiredBy = (string.IsNullOrEmpty(data.RequiredBy))
+                updateDependency.RequiredBy = (string.IsNullOrEmpty(dependency.RequiredBy))
                     ? new List<Guid>()
-                    : data.RequiredBy.Split(',').Select(s => Guid.Parse(s)).ToList<Guid>();
-                UpdateDependency.Requires = (string.IsNullOrEmpty(data.Requires))
+                    : dependency.RequiredBy.Split(',').Select(s => Guid.Parse(s)).ToList();
+                updateDependency.Requires = (string.IsNullOrEmpty(dependency.Requires))
                     ? new List<Guid>()
-                    : data.Requires.Split(',').Select(s => Guid.Parse(s)).ToList<Guid>();
-                UpdateDependency.Roots = (string.IsNullOrEmpty(data.Roots))
+                    : dependency.Requires.Split(',').Select(s => Guid.Parse(s)).ToList();
+                updateDependency.Roots = (string.IsNullOrEmpty(dependency.Roots))
                     ? new List<Guid>()
-                    : data.Roots.Split(',').Select(s => Guid.Parse(s)).ToList<Guid>();
+                    : dependency.Roots.Split(',').Select(s => Guid.Parse(s)).ToList();
             }
-            return UpdateDependency;
+            return updateDependency;
         }
         #region Dashboard - Software Scan
         /// <summary>
@@ -275,7 +275,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// </summary>
         public DomainModel.TorritixPrivacyProtect.McAfeeSubscriptionModel GetMcAfeeSubscriptionModel()
         {
-            DomainModel.TorritixPrivacyProtect.McAfeeSubscriptionModel data = new DomainModel.TorritixPrivacyProtect.McAfeeSubscriptionModel();
+            DomainModel.TorritixPrivacyProtect.McAfeeSubscriptionModel subscriptionModel = new DomainModel.TorritixPrivacyProtect.McAfeeSubscriptionModel();
             try
             {
                 UnitOfWork.BeginTransaction();
@@ -283,7 +283,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 UnitOfWork.CommitTransaction();
                 if (mcAfeeData != null)
                 {
-                    data = AssigningMcAfeeData(mcAfeeData);
+                    subscriptionModel = AssigningMcAfeeData(mcAfeeData);
                 }
             }
             catch (Exception ex)
@@ -291,7 +291,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 _logger.Error("Exception occurred at GetMcAfeeSubscriptionModel:" + ex.Message);
                 UnitOfWork.RollbackTransaction();
             }
-            return data;
+            return subscriptionModel;
         }
         /// <summary>
         /// Unlike the AV details mapping, the string fields here are decrypted without an
@@ -352,21 +352,19 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         // Each pass uses its own PrimaryScan record and the first FixScan row saved
                         // after it and before the next PrimaryScan row, so every qualifying scan
                         // yields its own history entry.
-                        var latestPrimaryScanRecord = antiVirusScanRecord;
-
                         var nextScanRecord = UnitOfWork.Repository<Entities.AntiVirus>().Read()
                                 ?.FirstOrDefault(x => (x.ScanType == EScanType.FixScan.ToString() || x.ScanType == EScanType.PrimaryScan.ToString()) && x.Id > antiVirusScanRecord.Id);
-                        var latestFixScanRecord = nextScanRecord?.ScanType == EScanType.FixScan.ToString() ? nextScanRecord : null;
+                        var fixScanRecord = nextScanRecord?.ScanType == EScanType.FixScan.ToString() ? nextScanRecord : null;
 
                         // When such a FixScan row exists, the primary and fix records are combined.
                         // Otherwise only the primary record feeds the history.
-                        if (latestFixScanRecord != null)
+                        if (fixScanRecord != null)
                         {
-                            antiVirusScanHistoryList = FixScan(latestPrimaryScanRecord, latestFixScanRecord, antiVirusScanHistoryList);
+                            antiVirusScanHistoryList = FixScan(antiVirusScanRecord, fixScanRecord, antiVirusScanHistoryList);
                         }
                         else
                         {
-                            antiVirusScanHistoryList = AntivirusScan(latestPrimaryScanRecord, antiVirusScanHistoryList);
+                            antiVirusScanHistoryList = AntivirusScan(antiVirusScanRecord, antiVirusScanHistoryList);
                         }
                     }
                 }

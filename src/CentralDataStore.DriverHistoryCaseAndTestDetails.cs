@@ -208,19 +208,19 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             // Both async warranty calls are blocked on synchronously. ConfigureAwait(false) stops
             // the continuation from needing the calling context, which would otherwise risk a
             // deadlock on a UI thread.
-            var getWarrantyInfoAsyncSync = GetWarrantyAsync().ConfigureAwait(false).GetAwaiter().GetResult();
-            var getWarrantyInfoListAsyncSync = GetWarrantyListAsync().ConfigureAwait(false).GetAwaiter().GetResult();
+            var warranty = GetWarrantyAsync().ConfigureAwait(false).GetAwaiter().GetResult();
+            var warrantyList = GetWarrantyListAsync().ConfigureAwait(false).GetAwaiter().GetResult();
             // An entitlement counts only if its service level code is EXCL, it has not expired as
             // of local now, and its status reads "Active". The code and status comparisons ignore
             // case.
-            var userWarrantyInfo = getWarrantyInfoListAsyncSync?.FirstOrDefault(x => string.Equals(x.ServiceLevelCode, DomainModel.EExclusiveEntitlementType.EXCL.ToString(), StringComparison.InvariantCultureIgnoreCase)
+            var activeExclusiveEntitlement = warrantyList?.FirstOrDefault(x => string.Equals(x.ServiceLevelCode, DomainModel.EExclusiveEntitlementType.EXCL.ToString(), StringComparison.InvariantCultureIgnoreCase)
                                                                           && x.ExpiryDate >= DateTime.Now && string.Equals(x.StatusDescription, "Active", StringComparison.InvariantCultureIgnoreCase));
 
             // The user is a plus user if the warranty status is ProPlus or ProSupportPlus, or if
             // an active EXCL entitlement exists. A null warranty alone does not rule out the
             // entitlement path.
-            if (getWarrantyInfoAsyncSync != null && ((getWarrantyInfoAsyncSync.Status == DomainModel.EWarrantyStatus.ProPlus || getWarrantyInfoAsyncSync.Status == DomainModel.EWarrantyStatus.ProSupportPlus)
-                                                    || userWarrantyInfo != null))
+            if (warranty != null && ((warranty.Status == DomainModel.EWarrantyStatus.ProPlus || warranty.Status == DomainModel.EWarrantyStatus.ProSupportPlus)
+                                                    || activeExclusiveEntitlement != null))
             {
                 return true;
             }
@@ -241,10 +241,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // Detail rows belong to this scan only when all six fields of their parent
                     // result match the given history entry. A mismatch in any one of them, such as
                     // ScanSource, drops the row.
-                    var getDiagHistoryDetail = diagHistoryDetail.Where(a => a.HardwareDiagResults.ModifiedTime == diagHistory.ModifiedTime && a.HardwareDiagResults.ScanSource == diagHistory.ScanSource && a.HardwareDiagResults.ScriptDuration == diagHistory.ScriptDuration
+                    var scanDetails = diagHistoryDetail.Where(a => a.HardwareDiagResults.ModifiedTime == diagHistory.ModifiedTime && a.HardwareDiagResults.ScanSource == diagHistory.ScanSource && a.HardwareDiagResults.ScriptDuration == diagHistory.ScriptDuration
                                                && a.HardwareDiagResults.ScriptResult == diagHistory.ScriptResult && a.HardwareDiagResults.ScriptResultKey == diagHistory.ScriptResultKey && a.HardwareDiagResults.IndividualScanType == diagHistory.IndividualScanType);
                     //Get non passed device list
-                    var diagHistoryDetailsNonPassed = getDiagHistoryDetail.Where(x => !x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase));
+                    var diagHistoryDetailsNonPassed = scanDetails.Where(x => !x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase));
                     if (diagHistoryDetailsNonPassed.Any())
                     {
                         // Failures are reduced to one entry per DeviceId and then one per
@@ -254,23 +254,22 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                                                                     Select(g => g.FirstOrDefault()).ToList();
                     }
                     //Get passed device list excluding non passed list
-                    var diagHistoryDetailPassed = diagHistoryDetailsNonPassed.Any() ? getDiagHistoryDetail.Where(x => x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase)
+                    var diagHistoryDetailPassed = diagHistoryDetailsNonPassed.Any() ? scanDetails.Where(x => x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase)
                                                                  && !diagHistoryDetailsNonPassed.Any(y => y.Description == x.Description)).GroupBy(x => x.DeviceId)
                                                                       .Select(g => g.FirstOrDefault()).GroupBy(x => x.Description).Select(g => g.FirstOrDefault()) :
-                                                    getDiagHistoryDetail.Where(x => x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase)).GroupBy(x => x.DeviceId)
+                                                    scanDetails.Where(x => x.DeviceResultKey.Equals("passed", StringComparison.CurrentCultureIgnoreCase)).GroupBy(x => x.DeviceId)
                                                                         .Select(g => g.FirstOrDefault()).GroupBy(x => x.Description).
                                                                           Select(g => g.FirstOrDefault());
                     // Failed entries come first, so the returned list keeps failures ahead of
                     // passes.
-                    var temp = diagHistoryDetailsNonPassed.ToList();
+                    var orderedDeviceDetails = diagHistoryDetailsNonPassed.ToList();
 
-                    temp.AddRange(diagHistoryDetailPassed);
+                    orderedDeviceDetails.AddRange(diagHistoryDetailPassed);
 
-                    if (temp.Count > 0)
+                    if (orderedDeviceDetails.Count > 0)
                     {
-                        foreach (var item in temp)
+                        foreach (var item in orderedDeviceDetails)
                         {
-                            var componentDescription = item.Description;
                             deviceTestDetailsList.Add(new DomainModel.DeviceTestDetails()
                             {
                                 Component = item.Description,
@@ -278,7 +277,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                                 ResultKey = item.DeviceResultKey,
                                 TestName = item.TestName,
                                 ComponentKey = item.Type,
-                                SummarizedTestErrorDetails = item.DeviceResult.ToLower() != "passed" ? (GetSummarizedTestErrorDetails(componentDescription, diagHistoryDetailsNonPassed.ToList(), getDiagHistoryDetail)) : null
+                                SummarizedTestErrorDetails = item.DeviceResult.ToLower() != "passed" ? (GetSummarizedTestErrorDetails(item.Description, diagHistoryDetailsNonPassed.ToList(), scanDetails)) : null
                             });
                         }
                     }
@@ -299,15 +298,15 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         {
             if (source == DomainModel.EScanSource.Local || source == DomainModel.EScanSource.Unknown)
             {
-                return "MANUAL";
+                return CentralDataConstants.ManualContext;
             }
             else if (source == DomainModel.EScanSource.ADS)
             {
-                return "SCHEDULED";
+                return CentralDataConstants.ScheduledLaunchContext;
             }
             else if (source == DomainModel.EScanSource.AMCaaS)
             {
-                return "WEB";
+                return CentralDataConstants.EsupportWebContext;
             }
             else if (source == DomainModel.EScanSource.Remote)
             {
@@ -321,7 +320,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// Get summarized test error details
         /// </summary>
         private List<DomainModel.TestErrorDetails> GetSummarizedTestErrorDetails(string description, List<DomainModel.HardwareDiagResultDetails> failedDeviceList,
-            IEnumerable<DomainModel.HardwareDiagResultDetails> getDiagHistoryDetail)
+            IEnumerable<DomainModel.HardwareDiagResultDetails> scanDetails)
         {
             List<DomainModel.TestErrorDetails> summarizedTestErrorDetails = new List<DomainModel.TestErrorDetails>();
             if (failedDeviceList != null && failedDeviceList.Count > 0)
@@ -336,7 +335,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     {
                         // GetSummarizedDetails is called once per matching failed entry, so
                         // duplicate descriptions would add their details more than once.
-                        summarizedTestErrorDetails.AddRange(GetSummarizedDetails(device, getDiagHistoryDetail));
+                        summarizedTestErrorDetails.AddRange(GetSummarizedDetails(device, scanDetails));
                     });
                 }
                 else

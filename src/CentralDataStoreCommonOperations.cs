@@ -21,18 +21,18 @@ public partial class CentralDataStore
     private List<ScanResult> FixScan(AntiVirus cleanDataScan, AntiVirus fixDataScan, List<ScanResult> softwareScanDetails)
     {
         // Clean and Fix Scan Results
-        var cleanDNFixDetails = cleanDataScan == null ? null : UnitOfWork.Repository<AntiVirusDetails>().Read()?.Where(x => x.AntiVirus.Id == cleanDataScan.Id);
+        var cleanScanDetails = cleanDataScan == null ? null : UnitOfWork.Repository<AntiVirusDetails>().Read()?.Where(x => x.AntiVirus.Id == cleanDataScan.Id);
         // ToList runs the query once just to count it, and the Select below runs it again. The
         // result is added only when at least one detail row exists for the clean scan.
-        if (cleanDNFixDetails != null && cleanDNFixDetails.ToList().Count > 0)
+        if (cleanScanDetails != null && cleanScanDetails.ToList().Count > 0)
         {
             // Each detail row maps to the same summary built from the two scan records, so only
             // the first is kept. Counts detected come from the clean scan and counts deleted from
             // the fix scan. fixDataScan is dereferenced here, so it must not be null whenever
             // clean details exist.
-            List<ScanResult> scanResults = cleanDNFixDetails.Select(cleanFileDetail => new ScanResult
+            List<ScanResult> scanResults = cleanScanDetails.Select(cleanFileDetail => new ScanResult
             {
-                ScanName = "Remove Viruses and Malware",
+                ScanName = CentralDataConstants.SecurityForHB,
                 Type = string.IsNullOrEmpty(cleanDataScan.DIY) ? EScanType.SCAN.ToString() : cleanDataScan.DIY,
                 Triggered = GetLaunchContext(cleanDataScan.LaunchContext),
                 FinalResult = (!string.IsNullOrEmpty(fixDataScan.Status)) ? GetSREScanFinalResult(fixDataScan.Status) : GetSREScanFinalResult(cleanDataScan.Status),
@@ -57,7 +57,7 @@ public partial class CentralDataStore
     {
         ScanResult scanresult = new()
         {
-            ScanName = "Remove Viruses and Malware",
+            ScanName = CentralDataConstants.SecurityForHB,
             Type = string.IsNullOrEmpty(cleanDataScan.DIY) ? EScanType.SCAN.ToString().ToLower() : cleanDataScan.DIY,
             Triggered = GetLaunchContext(cleanDataScan.LaunchContext),
             FinalResult = GetSREScanFinalResult(cleanDataScan.Status),
@@ -87,9 +87,9 @@ public partial class CentralDataStore
             // Any status containing COMPLETE, such as "completed_with_errors", collapses to
             // "COMPLETE". Other statuses are upper-cased, and null or empty becomes an empty
             // string.
-            if (finalStatus.Contains("COMPLETE", StringComparison.CurrentCultureIgnoreCase))
+            if (finalStatus.Contains(CentralDataConstants.ScanStatusComplete, StringComparison.CurrentCultureIgnoreCase))
             {
-                return "COMPLETE";
+                return CentralDataConstants.ScanStatusComplete;
             }
             return finalStatus.ToUpper();
         }
