@@ -132,7 +132,6 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// <returns>boolean status</returns>
         public bool SaveAntiVirusPreferences(AntiVirus antiVirus, List<AntiVirusPreferences> antiVirusPreferences)
         {
-            Entities.AntiVirusPreferences antiVirusPreferencesInfo;
             bool status = false;
             Entities.AntiVirus antiVirusScanInfo = new Entities.AntiVirus();
             List<Entities.AntiVirusPreferences> antiVirusPreferencesList = new List<Entities.AntiVirusPreferences>();
@@ -149,19 +148,17 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // true is returned.
                     if (antiVirusPreferences != null && antiVirusPreferences.Count > 0)
                     {
-                        antiVirusPreferencesInfo = null;
                         antiVirusPreferences.ForEach(x =>
                         {
                             // The timestamp is also written back onto the caller's domain objects.
                             x.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
-                            antiVirusPreferencesInfo = new Entities.AntiVirusPreferences
+                            antiVirusPreferencesList.Add(new Entities.AntiVirusPreferences
                                 {
                                     AvGroup = x.AvGroup,
                                     IsSafe = x.IsSafe,
                                     AntiVirus = antiVirusScanInfo,
                                     ModifiedTime = x.ModifiedTime
-                                };
-                            antiVirusPreferencesList.Add(antiVirusPreferencesInfo);
+                                });
                         });
 
                         UnitOfWork.Repository<Entities.AntiVirusPreferences>().Create(antiVirusPreferencesList);

@@ -219,7 +219,6 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 				};
 				UnitOfWork.Repository<AppCrashDetails>().Create(app);
 				// The crash events and BSODs are linked to the row just created by this call.
-				var appData = app;
 				if (appCrashDetails.Events is not null)
 				{
 					foreach (DomainModel.Event e in appCrashDetails.Events)
@@ -228,7 +227,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 						{
 							EventDetail = e.EventDetail,
 							EventTitle = e.EventTitle,
-							AppCrash = appData,
+							AppCrash = app,
 							ModifiedTime = DateTime.Now.ToUnixTimeStamp()
 
 						};
@@ -252,7 +251,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 							DriverVersion = e.DriverVersion,
 							Device = e.Device,
 							ReportID = e.ReportID,
-							AppCrash = appData,
+							AppCrash = app,
 							ModifiedTime = DateTime.Now.ToUnixTimeStamp()
 
 						};

@@ -572,7 +572,6 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             {
                 // The incoming domain objects are not saved directly. They are copied into store
                 // entity types, and those copies are what get persisted.
-                Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.AntiVirusDetails antiVirusDetailsInfo;
                 Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.AntiVirus antiVirusScanInfo = new ();
                 List<Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.AntiVirusDetails> antiVirusDetailsList = new List<Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.AntiVirusDetails>();
 
@@ -592,7 +591,6 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
                 if (antiVirusDetails != null && antiVirusDetails.Count > 0)
                 {
-                    antiVirusDetailsInfo = null;
                     // ModifiedTime is stamped on the caller's object first and then copied into
                     // the entity, so both hold the same value.
                     antiVirusDetails.ForEach(x => { x.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
@@ -600,7 +598,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                                                         // The domain Group property maps to AvGroup on the
                                                         // entity. Each detail references the new header
                                                         // entity rather than the caller's object.
-                                                        antiVirusDetailsInfo = new Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.AntiVirusDetails()
+                                                        antiVirusDetailsList.Add(new Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.AntiVirusDetails()
                                                         {
                                                             ID = x.ID,
                                                             Description = x.Description,
@@ -610,9 +608,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                                                             IsFix = x.IsFix,
                                                             AntiVirus = antiVirusScanInfo,
                                                             ModifiedTime = x.ModifiedTime
-                                                        };
-
-                                                        antiVirusDetailsList.Add(antiVirusDetailsInfo);
+                                                        });
                                                     });
                     UnitOfWork.Repository<Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities.AntiVirusDetails>().Create(antiVirusDetailsList);
                 }
