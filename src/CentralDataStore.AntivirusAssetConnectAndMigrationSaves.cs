@@ -334,7 +334,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                                                                             : torritixConnectDetailsInfo.TorritixConnectTimeStampUnixFormat;
                     // A null incoming status keeps the stored status; only a non-null value
                     // overwrites it.
-                    torritixConnectDetailsInfo.TorritixConnectStatus = (bool?)torritixConnectDetails.TorritixConnectStatus ?? torritixConnectDetailsInfo.TorritixConnectStatus;
+                    torritixConnectDetailsInfo.TorritixConnectStatus = torritixConnectDetails.TorritixConnectStatus ?? torritixConnectDetailsInfo.TorritixConnectStatus;
                     // Same rule as the connect time: an unset incoming toolkit time
                     // (DateTime.MinValue) never overwrites a stored one, but any stored unset
                     // value is always replaced.

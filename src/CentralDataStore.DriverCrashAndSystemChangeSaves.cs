@@ -245,8 +245,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 							Cause = e.Cause,
 							Date = e.Date,
 							BugCheckCode = e.BugCheckCode,
-							BugCheckParams = Convert.ToString(string.Join(",", from string x in e.BugCheckParams
-																			   select x)),
+							BugCheckParams = string.Join(",", from string x in e.BugCheckParams
+																			   select x),
 							Driver = e.Driver,
 							DriverVersion = e.DriverVersion,
 							Device = e.Device,
@@ -265,8 +265,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 								var tSteps = new AppCrashTroubleshootingSteps()
 								{
 									AppCrashBsod = bSODDetails,
-									Parameters = Convert.ToString(string.Join(",", from string x in t.Parameters
-																					select x)),
+									Parameters = string.Join(",", from string x in t.Parameters
+																					select x),
 									TipMessage = t.TipMessage,
 									TaskType = t.TaskType,
 									ModifiedTime = DateTime.Now.ToUnixTimeStamp()
@@ -426,7 +426,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 			{
 				SystemHardwareChanges hwPrData = new SystemHardwareChanges()
 				{
-					Capabilities = Convert.ToString(string.Join(",", h.Capabilities)),
+					Capabilities = string.Join(",", h.Capabilities),
 					Description = h.Description,
 					DeviceID = h.DeviceID,
 					Manufacturer = h.Manufacturer,
@@ -497,7 +497,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 				// DeviceID. It has no HardwareType set.
 				SystemHardwareChanges hwDeviceData = new SystemHardwareChanges()
 				{
-					Capabilities = Convert.ToString(string.Join(",", hwChangeHardwareAdded.Capabilities)),
+					Capabilities = string.Join(",", hwChangeHardwareAdded.Capabilities),
 					Description = d.Description,
 					DeviceID = d.DeviceGUID,
 					Name = d.Name,
