@@ -63,13 +63,13 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 				// The scan details are attached to the DriverScan row with the highest ID, not to
 				// one passed in by the caller. This relies on SaveDriverScan having run for the
 				// current scan before this method is called.
-				Entities.DriverScan Details = UnitOfWork.Repository<Entities.DriverScan>().Read().OrderByDescending(x => x.ID).FirstOrDefault();
+				Entities.DriverScan latestDriverScan = UnitOfWork.Repository<Entities.DriverScan>().Read().OrderByDescending(x => x.ID).FirstOrDefault();
 				foreach (var details in driverDetails)
 				{
 
 					Entities.DriverScanDetails driverScanDetailsData = new Entities.DriverScanDetails
 					{
-						DriverScan = Details,
+						DriverScan = latestDriverScan,
 						DriverTorritixVersion = details.DriverTorritixVersion,
 						DriverId = details.DriverId,
 						DriverTitle = details.DriverTitle,
@@ -162,26 +162,26 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 					UnitOfWork.Repository<Entities.RestorePoint>().Create(restorePointinfo);
 				}
 
-				foreach (FileProgress drivers in fileProgress)
+				foreach (FileProgress progress in fileProgress)
 				{
 					// Each FileProgress is matched to a scanned driver by RecordID. Progress
 					// entries with no matching DriverScanDetails row are skipped silently, so they
 					// produce no DriverInstall record.
-					var fileProgresdata = UnitOfWork.Repository<Entities.DriverScanDetails>().Read().FirstOrDefault(x => x.RecordID == drivers.RecordID);
-					if (fileProgresdata is not null)
+					var scannedDriver = UnitOfWork.Repository<Entities.DriverScanDetails>().Read().FirstOrDefault(x => x.RecordID == progress.RecordID);
+					if (scannedDriver is not null)
 					{
-						Entities.DriverInstall DriverInstallDetails = new Entities.DriverInstall
+						Entities.DriverInstall driverInstall = new Entities.DriverInstall
 						{
-							DriverScanDetails = fileProgresdata,
-							InstallationStatus = drivers.Status == EDriverInstallationStatus.NotStarted ? EDriverInstallationStatus.DownloadFailed.ToString() : drivers.Status.ToString(),
+							DriverScanDetails = scannedDriver,
+							InstallationStatus = progress.Status == EDriverInstallationStatus.NotStarted ? EDriverInstallationStatus.DownloadFailed.ToString() : progress.Status.ToString(),
 							InstallType = DriverInstallType.ToString(),
 							LaunchContext = launchContext.ToString(),
 							ModifiedTime = DateTime.Now.ToUnixTimeStamp(),
 							SessionId = sessionId,
-							InstallationReturnCode = drivers.ResultCode is null ? EDriverInstallationErrorCode.Url_File_Not_Found.ToString() : drivers.ResultCode.ToString(),
+							InstallationReturnCode = progress.ResultCode is null ? EDriverInstallationErrorCode.Url_File_Not_Found.ToString() : progress.ResultCode.ToString(),
 							RestorePoint = restorePointinfo
 						};
-						UnitOfWork.Repository<Entities.DriverInstall>().Create(DriverInstallDetails);
+						UnitOfWork.Repository<Entities.DriverInstall>().Create(driverInstall);
 					}
 				}
 				UnitOfWork.CommitTransaction();
@@ -306,7 +306,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
 				if (SystemChange.StartupProgramsChanges is not null)
 				{
-					List<SystemProgramServiceChange> SpChange =
+					List<SystemProgramServiceChange> startupProgramChanges =
 					(from DomainModel.StartupProgramsChange p in SystemChange.StartupProgramsChanges
 					 select new SystemProgramServiceChange()
 					 {
@@ -316,11 +316,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 						 ModifiedTime = DateTime.Now.ToUnixTimeStamp(),
 						 SystemChanges = sysChanges
 					 }).ToList();
-					UnitOfWork.Repository<SystemProgramServiceChange>().Create(SpChange);
+					UnitOfWork.Repository<SystemProgramServiceChange>().Create(startupProgramChanges);
 				}
 				if (SystemChange.ServiceChanges is not null)
 				{
-					List<SystemProgramServiceChange> SspChanges =
+					List<SystemProgramServiceChange> serviceChanges =
 					(from DomainModel.ServiceChange p in SystemChange.ServiceChanges
 					 select new SystemProgramServiceChange()
 					 {
@@ -330,7 +330,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 						 SystemChanges = sysChanges,
 						 ModifiedTime = DateTime.Now.ToUnixTimeStamp()
 					 }).ToList();
-					UnitOfWork.Repository<SystemProgramServiceChange>().Create(SspChanges);
+					UnitOfWork.Repository<SystemProgramServiceChange>().Create(serviceChanges);
 				}
 
 				if (SystemChange.SoftwareChanges is not null)
@@ -424,7 +424,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 		{
 			foreach (HardwareAdded h in harwareChanges)
 			{
-				SystemHardwareChanges hwPrData = new SystemHardwareChanges()
+				SystemHardwareChanges hardwareChange = new SystemHardwareChanges()
 				{
 					Capabilities = string.Join(",", h.Capabilities),
 					Description = h.Description,
@@ -437,11 +437,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 					SystemChanges = sysChanges,
 					ModifiedTime = DateTime.Now.ToUnixTimeStamp()
 				};
-				UnitOfWork.Repository<SystemHardwareChanges>().Create(hwPrData);
+				UnitOfWork.Repository<SystemHardwareChanges>().Create(hardwareChange);
 
 				if (h.Properties is not null)
 				{
-					SaveHardwarechangesProperties(h.Properties, hwPrData);
+					SaveHardwarechangesProperties(h.Properties, hardwareChange);
 				}
 				if (h.Devices is not null)
 				{
@@ -458,7 +458,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 				// still processed below.
 				if (prop.Key is not null)
 				{
-					SystemHardwarePropertyChanges swPr =
+					SystemHardwarePropertyChanges hardwareProperty =
 						new SystemHardwarePropertyChanges()
 						{
 							Name = prop.Name,
@@ -467,13 +467,13 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 							ModifiedTime = DateTime.Now.ToUnixTimeStamp(),
 							SystemHardwareChange = hwDevice
 						};
-					UnitOfWork.Repository<SystemHardwarePropertyChanges>().Create(swPr);
+					UnitOfWork.Repository<SystemHardwarePropertyChanges>().Create(hardwareProperty);
 
 
 				}
 				if (prop.Properties is not null)
 				{
-					List<SystemHardwarePropertyChanges> swPrData =
+					List<SystemHardwarePropertyChanges> childProperties =
 					(from DomainModel.Propertiesx p in prop.Properties
 					 select new SystemHardwarePropertyChanges()
 					 {
@@ -483,7 +483,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 						 ParentKey = prop.Key,
 						 ModifiedTime = DateTime.Now.ToUnixTimeStamp()
 					 }).ToList();
-					UnitOfWork.Repository<SystemHardwarePropertyChanges>().Create(swPrData);
+					UnitOfWork.Repository<SystemHardwarePropertyChanges>().Create(childProperties);
 				}
 			}
 		}
@@ -510,7 +510,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
 				if (d.HwDeviceProperties is not null)
 				{
-					List<SystemHardwarePropertyChanges> swPrData =
+					List<SystemHardwarePropertyChanges> deviceProperties =
 					(from DomainModel.HwDeviceProperties p in d.HwDeviceProperties
 					 select new SystemHardwarePropertyChanges()
 					 {
@@ -520,7 +520,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 						 SystemHardwareChange = hwDeviceData,
 						 ModifiedTime = DateTime.Now.ToUnixTimeStamp()
 					 }).ToList();
-					UnitOfWork.Repository<SystemHardwarePropertyChanges>().Create(swPrData);
+					UnitOfWork.Repository<SystemHardwarePropertyChanges>().Create(deviceProperties);
 				}
 			}
 		}
