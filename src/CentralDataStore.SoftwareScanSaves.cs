@@ -22,21 +22,21 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 // Every alert row with both the matching EventId and TrapId is updated, so several
                 // rows can change in one call. If none match, the commit still runs and the method
                 // returns true.
-                var result = UnitOfWork.Repository<AlertEntities.AlertDetails>().Read()?.Where(x => x.EventId.Equals(eventId) && x.TrapId.Equals(trapId));
-                if (result != null && result.Any())
+                var matchingAlerts = UnitOfWork.Repository<AlertEntities.AlertDetails>().Read()?.Where(x => x.EventId.Equals(eventId) && x.TrapId.Equals(trapId));
+                if (matchingAlerts != null && matchingAlerts.Any())
                 {
-                    foreach (var eachItem in result)
+                    foreach (var alert in matchingAlerts)
                     {
                         // The never-remind choice only masks the alert. Unmasking also clears
                         // ShowSkip so that the skip option is hidden for that alert.
                         if (isNeverReminMe)
                         {
-                            eachItem.AlertStatus = DomainModel.EAlertStatus.RESMASKED;
+                            alert.AlertStatus = DomainModel.EAlertStatus.RESMASKED;
                         }
                         else
                         {
-                            eachItem.AlertStatus = DomainModel.EAlertStatus.RESUNMASKED;
-                            eachItem.ShowSkip = false;
+                            alert.AlertStatus = DomainModel.EAlertStatus.RESUNMASKED;
+                            alert.ShowSkip = false;
                         }
                     }
                 }
@@ -150,18 +150,18 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
                 // The caller must supply the Id returned by the earlier scan save. If there is no
                 // matching row, nothing is written and the method returns false.
-                var cleanFilesDetailsFound = UnitOfWork.Repository<DomainModel.CleanFile>().Read()?.FirstOrDefault(x => x.Id == cleanFile.Id);
-                if (cleanFilesDetailsFound != null)
+                var storedCleanFile = UnitOfWork.Repository<DomainModel.CleanFile>().Read()?.FirstOrDefault(x => x.Id == cleanFile.Id);
+                if (storedCleanFile != null)
                 {
-                    cleanFilesDetailsFound.RecoveredStorageInMB = cleanFile.RecoveredStorageInMB;
-                    cleanFilesDetailsFound.DeletedFiles = cleanFile.DeletedFiles;
-                    cleanFilesDetailsFound.Status = cleanFile.Status;
-                    cleanFilesDetailsFound.ScanType = cleanFile.ScanType;
-                    cleanFilesDetailsFound.EndTime = cleanFile.EndTime;
-                    cleanFilesDetailsFound.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
-                    cleanFilesDetailsFound.BatchId = batchId;
+                    storedCleanFile.RecoveredStorageInMB = cleanFile.RecoveredStorageInMB;
+                    storedCleanFile.DeletedFiles = cleanFile.DeletedFiles;
+                    storedCleanFile.Status = cleanFile.Status;
+                    storedCleanFile.ScanType = cleanFile.ScanType;
+                    storedCleanFile.EndTime = cleanFile.EndTime;
+                    storedCleanFile.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
+                    storedCleanFile.BatchId = batchId;
 
-                    UnitOfWork.Repository<DomainModel.CleanFile>().Update(cleanFilesDetailsFound);
+                    UnitOfWork.Repository<DomainModel.CleanFile>().Update(storedCleanFile);
                     UnitOfWork.CommitTransaction();
 
                     // The header update is already committed at this point, so the item details
@@ -172,7 +172,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     {
                         // Pass the record loaded from the store, not the caller's object, so the
                         // item query filters on the stored header Id.
-                        UpdateCleanFilesFixListDetails(cleanFilesDetailsFound, cleanFileDetails);
+                        UpdateCleanFilesFixListDetails(storedCleanFile, cleanFileDetails);
                     }
                     result = true;
                 }
@@ -287,24 +287,24 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 UnitOfWork.BeginTransaction();
                 // Only the fields assigned below are copied from the caller's object. All other
                 // stored fields keep their saved values.
-                var OptimizeNetworkDetails = UnitOfWork.Repository<DomainModel.OptimizeNetwork>().Read()?.FirstOrDefault(x => x.Id == optimizeNetwork.Id);
-                if (OptimizeNetworkDetails != null)
+                var storedOptimizeNetwork = UnitOfWork.Repository<DomainModel.OptimizeNetwork>().Read()?.FirstOrDefault(x => x.Id == optimizeNetwork.Id);
+                if (storedOptimizeNetwork != null)
                 {
-                    OptimizeNetworkDetails.OptimizationsDone = optimizeNetwork.OptimizationsDone;
-                    OptimizeNetworkDetails.Status = optimizeNetwork.Status;
-                    OptimizeNetworkDetails.ScanType = optimizeNetwork.ScanType;
-                    OptimizeNetworkDetails.EndTime = optimizeNetwork.EndTime;
-                    OptimizeNetworkDetails.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
+                    storedOptimizeNetwork.OptimizationsDone = optimizeNetwork.OptimizationsDone;
+                    storedOptimizeNetwork.Status = optimizeNetwork.Status;
+                    storedOptimizeNetwork.ScanType = optimizeNetwork.ScanType;
+                    storedOptimizeNetwork.EndTime = optimizeNetwork.EndTime;
+                    storedOptimizeNetwork.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
                     // The stored header takes the current batch id, so a fix result is grouped
                     // with the latest scan batch.
-                    OptimizeNetworkDetails.BatchId = batchId;
-                    UnitOfWork.Repository<DomainModel.OptimizeNetwork>().Update(OptimizeNetworkDetails);
+                    storedOptimizeNetwork.BatchId = batchId;
+                    UnitOfWork.Repository<DomainModel.OptimizeNetwork>().Update(storedOptimizeNetwork);
                     UnitOfWork.CommitTransaction();
                     // As with clean files, the header is committed first. A failure while updating
                     // the items is logged inside the helper and does not change the true result.
                     if (optimizeNetworkDetails.Count > 0)
                     {
-                        UpdateOptimizeNetworkFixListDetails(OptimizeNetworkDetails, optimizeNetworkDetails);
+                        UpdateOptimizeNetworkFixListDetails(storedOptimizeNetwork, optimizeNetworkDetails);
                     }
                     result = true;
                 }
@@ -488,22 +488,22 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 UnitOfWork.BeginTransaction();
                 // The lookup is by Id only, so the caller must pass the Id that the scan save
                 // returned.
-                var TunePerformanceDetails = UnitOfWork.Repository<DomainModel.TunePerformance>().Read()?.FirstOrDefault(x => x.Id == tunePerformance.Id);
-                if (TunePerformanceDetails != null)
+                var storedTunePerformance = UnitOfWork.Repository<DomainModel.TunePerformance>().Read()?.FirstOrDefault(x => x.Id == tunePerformance.Id);
+                if (storedTunePerformance != null)
                 {
-                    TunePerformanceDetails.OptimizationsDone = tunePerformance.OptimizationsDone;
-                    TunePerformanceDetails.Status = tunePerformance.Status;
-                    TunePerformanceDetails.ScanType = tunePerformance.ScanType;
-                    TunePerformanceDetails.EndTime = tunePerformance.EndTime;
-                    TunePerformanceDetails.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
-                    TunePerformanceDetails.BatchId = batchId;
-                    UnitOfWork.Repository<DomainModel.TunePerformance>().Update(TunePerformanceDetails);
+                    storedTunePerformance.OptimizationsDone = tunePerformance.OptimizationsDone;
+                    storedTunePerformance.Status = tunePerformance.Status;
+                    storedTunePerformance.ScanType = tunePerformance.ScanType;
+                    storedTunePerformance.EndTime = tunePerformance.EndTime;
+                    storedTunePerformance.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
+                    storedTunePerformance.BatchId = batchId;
+                    UnitOfWork.Repository<DomainModel.TunePerformance>().Update(storedTunePerformance);
                     UnitOfWork.CommitTransaction();
                     // The header commit has already happened. Item updates that follow succeed or
                     // fail on their own and do not affect the return value.
                     if (tunePerformanceDetails.Count > 0)
                     {
-                        UpdateTunePerformanceFixListDetails(TunePerformanceDetails, tunePerformanceDetails);
+                        UpdateTunePerformanceFixListDetails(storedTunePerformance, tunePerformanceDetails);
                     }
                     result = true;
                 }
