@@ -37,26 +37,26 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
                 UnitOfWork.BeginTransaction();
 
-                Entities.AntiVirus antivirus = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.FirstOrDefault(x => x.Id == antiVirus.Id);
+                Entities.AntiVirus storedAntiVirus = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.FirstOrDefault(x => x.Id == antiVirus.Id);
                 // When no scan record matches the Id, nothing is written, the transaction opened
                 // above is rolled back and the method returns false.
-                if (antivirus != null)
+                if (storedAntiVirus != null)
                 {
-                    antivirus.Status = antiVirus.Status;
-                    antivirus.ScanType = antiVirus.ScanType;
-                    antivirus.CurrentJobId = antiVirus.CurrentJobId;
-                    antivirus.IsSessionExpired = antiVirus.IsSessionExpired;
-                    antivirus.SpywareDeleted = antiVirus.SpywareDeleted;
-                    antivirus.VirusDeleted = antiVirus.VirusDeleted;
-                    antivirus.SpywareMarkedToDelete = antiVirus.SpywareMarkedToDelete;
-                    antivirus.MarkedForDeletion = antiVirus.MarkedForDeletion;
-                    antivirus.RebootRequired = antiVirus.RebootRequired;
-                    antivirus.EndTime = antiVirus.EndTime;
-                    antivirus.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
-                    antivirus.BatchId = batchId;
+                    storedAntiVirus.Status = antiVirus.Status;
+                    storedAntiVirus.ScanType = antiVirus.ScanType;
+                    storedAntiVirus.CurrentJobId = antiVirus.CurrentJobId;
+                    storedAntiVirus.IsSessionExpired = antiVirus.IsSessionExpired;
+                    storedAntiVirus.SpywareDeleted = antiVirus.SpywareDeleted;
+                    storedAntiVirus.VirusDeleted = antiVirus.VirusDeleted;
+                    storedAntiVirus.SpywareMarkedToDelete = antiVirus.SpywareMarkedToDelete;
+                    storedAntiVirus.MarkedForDeletion = antiVirus.MarkedForDeletion;
+                    storedAntiVirus.RebootRequired = antiVirus.RebootRequired;
+                    storedAntiVirus.EndTime = antiVirus.EndTime;
+                    storedAntiVirus.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
+                    storedAntiVirus.BatchId = batchId;
 
 
-                    UnitOfWork.Repository<Entities.AntiVirus>().Update(antivirus);
+                    UnitOfWork.Repository<Entities.AntiVirus>().Update(storedAntiVirus);
 
                     // The scan record is committed before the detail rows are updated, so a
                     // failure while updating details leaves this scan update in place. The details
@@ -67,7 +67,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // throws here, after the commit above.
                     if (antiVirusDetails.Count > 0)
                     {
-                        UpdateAntiVirusFixListDetails(antivirus, antiVirusDetails);
+                        UpdateAntiVirusFixListDetails(storedAntiVirus, antiVirusDetails);
                     }
                     // A failure while updating the details is logged and rolled back in
                     // UpdateAntiVirusFixListDetails and rethrown, so false is returned.
@@ -99,13 +99,13 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             {
                 UnitOfWork.BeginTransaction();
 
-                Entities.AntiVirus antivirus = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.FirstOrDefault(x => x.Id == antiVirus.Id);
+                Entities.AntiVirus storedAntiVirus = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.FirstOrDefault(x => x.Id == antiVirus.Id);
                 // When no matching record is found, false is returned and the opened transaction
                 // is rolled back.
-                if (antivirus != null)
+                if (storedAntiVirus != null)
                 {
-                    antivirus.IsSessionExpired = antiVirus.IsSessionExpired;
-                    UnitOfWork.Repository<Entities.AntiVirus>().Update(antivirus);
+                    storedAntiVirus.IsSessionExpired = antiVirus.IsSessionExpired;
+                    UnitOfWork.Repository<Entities.AntiVirus>().Update(storedAntiVirus);
 
                     UnitOfWork.CommitTransaction();
 
