@@ -170,14 +170,14 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     _logger.Debug("Saving Registration Details.");
                     // Stays empty when no registration row exists yet, so the change event then
                     // reports an empty old tenant id.
-                    var oldRegistationDetails = string.Empty;
+                    var oldRegistrationId = string.Empty;
                     UnitOfWork.BeginTransaction();
                     var entity = UnitOfWork.Repository<Entities.RegistrationDetails>().Read()?.FirstOrDefault();
                     if (entity != null)
                     {
                         // The stored registration id is decrypted, so the event below compares
                         // it as plain text with the caller's NewTenantId.
-                        oldRegistationDetails = DecryptSaString(entity.RegistrationId);
+                        oldRegistrationId = DecryptSaString(entity.RegistrationId);
                         entity.RegistrationId = EncryptSaString(registrationDetails.RegistrationId);
                         // An empty or null connection string keeps the one already stored, so a
                         // re-registration without a connection string does not erase it.
@@ -212,7 +212,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     {
                         Tag = new RegistrationStatusChangeInfoEventArgs()
                         {
-                            OldTenantId = oldRegistationDetails,
+                            OldTenantId = oldRegistrationId,
                             NewTenantId = registrationDetails.RegistrationId,
                             IsSuccess = true,
                             IsAnonymous = registrationDetails.IsAnonymousRegistration
@@ -517,19 +517,19 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
                 UnitOfWork.BeginTransaction();
                 // Only one proxy settings row is kept; an existing one is overwritten in place.
-                Entities.ProxySettings proxyProven = UnitOfWork.Repository<Entities.ProxySettings>().Read()?.FirstOrDefault();
+                Entities.ProxySettings storedProxySettings = UnitOfWork.Repository<Entities.ProxySettings>().Read()?.FirstOrDefault();
 
-                if (proxyProven != null)
+                if (storedProxySettings != null)
                 {
-                    proxyProven.ProxyType = proxy.ProxyOption.ToString();
+                    storedProxySettings.ProxyType = proxy.ProxyOption.ToString();
                     // Address, user name and password are encrypted before storage, while port and
                     // domain name are stored as given.
-                    proxyProven.Address = EncryptSaString(proxy.ProxyAddress);
-                    proxyProven.Port = proxy.ProxyPort;
-                    proxyProven.DomainName = proxy.ProxyDomain;
-                    proxyProven.UserName = EncryptSaString(proxy.ProxyUserName);
-                    proxyProven.Password = EncryptSaString(proxy.ProxySecretCode);
-                    proxyProven.ModifiedTimeUnixFormat = DateTime.Now.ToUnixTimeStamp();
+                    storedProxySettings.Address = EncryptSaString(proxy.ProxyAddress);
+                    storedProxySettings.Port = proxy.ProxyPort;
+                    storedProxySettings.DomainName = proxy.ProxyDomain;
+                    storedProxySettings.UserName = EncryptSaString(proxy.ProxyUserName);
+                    storedProxySettings.Password = EncryptSaString(proxy.ProxySecretCode);
+                    storedProxySettings.ModifiedTimeUnixFormat = DateTime.Now.ToUnixTimeStamp();
 
                 }
                 else
