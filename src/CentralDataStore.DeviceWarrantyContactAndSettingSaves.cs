@@ -225,20 +225,20 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             {
                 // The current list is read before the delete so the change event can compare the
                 // old entries with the new ones.
-                List<Client.DomainModel.WarrantyDetails> warranty = GetWarrantyList();
+                List<Client.DomainModel.WarrantyDetails> oldWarrantyList = GetWarrantyList();
 
                 UnitOfWork.BeginTransaction();
                 // The delete and the insert below share one transaction. If the insert fails, the
                 // delete is rolled back with it, and the stored list stays as it was.
                 UnitOfWork.Repository<Entities.WarrantyList>().Delete();
 
-                List<Entities.WarrantyList> warrantyEntity = new List<Entities.WarrantyList>();
+                List<Entities.WarrantyList> warrantyEntities = new List<Entities.WarrantyList>();
 
                 foreach (var warrantyItem in warrantyList)
                 {
                     // Each item gets a fresh row, so entries from earlier saves never carry over.
                     // Dates, status and display name are stored encrypted.
-                    warrantyEntity.Add(new Entities.WarrantyList
+                    warrantyEntities.Add(new Entities.WarrantyList
                     {
                         StartDate = EncryptSaString(Extension.ToUnixTimeStamp(warrantyItem.StartDate).ToString()),
                         ExpiryDate = EncryptSaString(Extension.ToUnixTimeStamp(warrantyItem.ExpiryDate).ToString()),
@@ -253,9 +253,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     });
                 }
 
-                UnitOfWork.Repository<Entities.WarrantyList>().Create(warrantyEntity);
+                UnitOfWork.Repository<Entities.WarrantyList>().Create(warrantyEntities);
                 UnitOfWork.CommitTransaction();
-                RaiseWarrantyChangedEventforExclusiveWarrantyList(warrantyList, warranty);
+                RaiseWarrantyChangedEventforExclusiveWarrantyList(warrantyList, oldWarrantyList);
                 
                 return true;
             }
@@ -302,10 +302,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var myDetails = UnitOfWork.Repository<Entities.ShippingDetails>().Read();
-                if (myDetails != null)
+                var shippingDetails = UnitOfWork.Repository<Entities.ShippingDetails>().Read();
+                if (shippingDetails != null)
                 {
-                    UnitOfWork.Repository<Entities.ShippingDetails>().Delete(myDetails);
+                    UnitOfWork.Repository<Entities.ShippingDetails>().Delete(shippingDetails);
                 }
                 UnitOfWork.CommitTransaction();
                 return true;
@@ -500,13 +500,13 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             {
                 UnitOfWork.BeginTransaction();
                 // Removes every contact row, both primary and secondary.
-                var primaryContact = UnitOfWork.Repository<Entities.ContactDetails>().Read();
-                if (primaryContact != null)
+                var contacts = UnitOfWork.Repository<Entities.ContactDetails>().Read();
+                if (contacts != null)
                 {
                     // Avoids enumerating Read twice when it already returns an array.
-                    var primaryData = primaryContact as Entities.ContactDetails[] ?? primaryContact.ToArray();
-                    if (primaryData.Length != 0)
-                        UnitOfWork.Repository<Entities.ContactDetails>().Delete(primaryData);
+                    var contactRows = contacts as Entities.ContactDetails[] ?? contacts.ToArray();
+                    if (contactRows.Length != 0)
+                        UnitOfWork.Repository<Entities.ContactDetails>().Delete(contactRows);
                 }
 
                 UnitOfWork.CommitTransaction();
