@@ -37,26 +37,26 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
                 UnitOfWork.BeginTransaction();
 
-                Entities.AntiVirus antivirus = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.FirstOrDefault(x => x.Id == antiVirus.Id);
+                Entities.AntiVirus storedAntiVirus = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.FirstOrDefault(x => x.Id == antiVirus.Id);
                 // When no scan record matches the Id, nothing is written, the transaction opened
                 // above is rolled back and the method returns false.
-                if (antivirus != null)
+                if (storedAntiVirus != null)
                 {
-                    antivirus.Status = antiVirus.Status;
-                    antivirus.ScanType = antiVirus.ScanType;
-                    antivirus.CurrentJobId = antiVirus.CurrentJobId;
-                    antivirus.IsSessionExpired = antiVirus.IsSessionExpired;
-                    antivirus.SpywareDeleted = antiVirus.SpywareDeleted;
-                    antivirus.VirusDeleted = antiVirus.VirusDeleted;
-                    antivirus.SpywareMarkedToDelete = antiVirus.SpywareMarkedToDelete;
-                    antivirus.MarkedForDeletion = antiVirus.MarkedForDeletion;
-                    antivirus.RebootRequired = antiVirus.RebootRequired;
-                    antivirus.EndTime = antiVirus.EndTime;
-                    antivirus.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
-                    antivirus.BatchId = batchId;
+                    storedAntiVirus.Status = antiVirus.Status;
+                    storedAntiVirus.ScanType = antiVirus.ScanType;
+                    storedAntiVirus.CurrentJobId = antiVirus.CurrentJobId;
+                    storedAntiVirus.IsSessionExpired = antiVirus.IsSessionExpired;
+                    storedAntiVirus.SpywareDeleted = antiVirus.SpywareDeleted;
+                    storedAntiVirus.VirusDeleted = antiVirus.VirusDeleted;
+                    storedAntiVirus.SpywareMarkedToDelete = antiVirus.SpywareMarkedToDelete;
+                    storedAntiVirus.MarkedForDeletion = antiVirus.MarkedForDeletion;
+                    storedAntiVirus.RebootRequired = antiVirus.RebootRequired;
+                    storedAntiVirus.EndTime = antiVirus.EndTime;
+                    storedAntiVirus.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
+                    storedAntiVirus.BatchId = batchId;
 
 
-                    UnitOfWork.Repository<Entities.AntiVirus>().Update(antivirus);
+                    UnitOfWork.Repository<Entities.AntiVirus>().Update(storedAntiVirus);
 
                     // The scan record is committed before the detail rows are updated, so a
                     // failure while updating details leaves this scan update in place. The details
@@ -67,7 +67,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // throws here, after the commit above.
                     if (antiVirusDetails.Count > 0)
                     {
-                        UpdateAntiVirusFixListDetails(antivirus, antiVirusDetails);
+                        UpdateAntiVirusFixListDetails(storedAntiVirus, antiVirusDetails);
                     }
                     // A failure while updating the details is logged and rolled back in
                     // UpdateAntiVirusFixListDetails and rethrown, so false is returned.
@@ -99,13 +99,13 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             {
                 UnitOfWork.BeginTransaction();
 
-                Entities.AntiVirus antivirus = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.FirstOrDefault(x => x.Id == antiVirus.Id);
+                Entities.AntiVirus storedAntiVirus = UnitOfWork.Repository<Entities.AntiVirus>().Read()?.FirstOrDefault(x => x.Id == antiVirus.Id);
                 // When no matching record is found, false is returned and the opened transaction
                 // is rolled back.
-                if (antivirus != null)
+                if (storedAntiVirus != null)
                 {
-                    antivirus.IsSessionExpired = antiVirus.IsSessionExpired;
-                    UnitOfWork.Repository<Entities.AntiVirus>().Update(antivirus);
+                    storedAntiVirus.IsSessionExpired = antiVirus.IsSessionExpired;
+                    UnitOfWork.Repository<Entities.AntiVirus>().Update(storedAntiVirus);
 
                     UnitOfWork.CommitTransaction();
 
@@ -132,7 +132,6 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// <returns>boolean status</returns>
         public bool SaveAntiVirusPreferences(AntiVirus antiVirus, List<AntiVirusPreferences> antiVirusPreferences)
         {
-            Entities.AntiVirusPreferences antiVirusPreferencesInfo;
             bool status = false;
             Entities.AntiVirus antiVirusScanInfo = new Entities.AntiVirus();
             List<Entities.AntiVirusPreferences> antiVirusPreferencesList = new List<Entities.AntiVirusPreferences>();
@@ -149,19 +148,17 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // true is returned.
                     if (antiVirusPreferences != null && antiVirusPreferences.Count > 0)
                     {
-                        antiVirusPreferencesInfo = null;
                         antiVirusPreferences.ForEach(x =>
                         {
                             // The timestamp is also written back onto the caller's domain objects.
                             x.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
-                            antiVirusPreferencesInfo = new Entities.AntiVirusPreferences
+                            antiVirusPreferencesList.Add(new Entities.AntiVirusPreferences
                                 {
                                     AvGroup = x.AvGroup,
                                     IsSafe = x.IsSafe,
                                     AntiVirus = antiVirusScanInfo,
                                     ModifiedTime = x.ModifiedTime
-                                };
-                            antiVirusPreferencesList.Add(antiVirusPreferencesInfo);
+                                });
                         });
 
                         UnitOfWork.Repository<Entities.AntiVirusPreferences>().Create(antiVirusPreferencesList);
@@ -337,7 +334,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                                                                             : torritixConnectDetailsInfo.TorritixConnectTimeStampUnixFormat;
                     // A null incoming status keeps the stored status; only a non-null value
                     // overwrites it.
-                    torritixConnectDetailsInfo.TorritixConnectStatus = (bool?)torritixConnectDetails.TorritixConnectStatus ?? torritixConnectDetailsInfo.TorritixConnectStatus;
+                    torritixConnectDetailsInfo.TorritixConnectStatus = torritixConnectDetails.TorritixConnectStatus ?? torritixConnectDetailsInfo.TorritixConnectStatus;
                     // Same rule as the connect time: an unset incoming toolkit time
                     // (DateTime.MinValue) never overwrites a stored one, but any stored unset
                     // value is always replaced.
