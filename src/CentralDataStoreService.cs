@@ -193,12 +193,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                // The result lists in these purge methods keep a name from another table, but each
-                // one queries only its own entity type.
-                IEnumerable<OptimizeNetworkDetails> driverInstallResult = UnitOfWork.Repository<OptimizeNetworkDetails>().Read().Where(x => (DateTime.Now - x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp()).TotalDays > frequency);
-                if (driverInstallResult.Any())
+                IEnumerable<OptimizeNetworkDetails> optimizeNetworkDetailsResult = UnitOfWork.Repository<OptimizeNetworkDetails>().Read().Where(x => (DateTime.Now - x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp()).TotalDays > frequency);
+                if (optimizeNetworkDetailsResult.Any())
                 {
-                    UnitOfWork.Repository<OptimizeNetworkDetails>().Delete(driverInstallResult);
+                    UnitOfWork.Repository<OptimizeNetworkDetails>().Delete(optimizeNetworkDetailsResult);
                 }
                 UnitOfWork.CommitTransaction();
                 return true;
@@ -221,10 +219,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                IEnumerable<OptimizeNetwork> driverInstallResult = UnitOfWork.Repository<OptimizeNetwork>().Read().Where(x => (DateTime.Now - x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp()).TotalDays > frequency);
-                if (driverInstallResult.Any())
+                IEnumerable<OptimizeNetwork> optimizeNetworkResult = UnitOfWork.Repository<OptimizeNetwork>().Read().Where(x => (DateTime.Now - x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp()).TotalDays > frequency);
+                if (optimizeNetworkResult.Any())
                 {
-                    UnitOfWork.Repository<OptimizeNetwork>().Delete(driverInstallResult);
+                    UnitOfWork.Repository<OptimizeNetwork>().Delete(optimizeNetworkResult);
                 }
                 UnitOfWork.CommitTransaction();
                 return true;
@@ -377,10 +375,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                IEnumerable<TunePerformanceDetails> driverInstallResult = UnitOfWork.Repository<TunePerformanceDetails>().Read().Where(x => (DateTime.Now - x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp()).TotalDays > frequency);
-                if (driverInstallResult.Any())
+                IEnumerable<TunePerformanceDetails> tunePerformanceDetailsResult = UnitOfWork.Repository<TunePerformanceDetails>().Read().Where(x => (DateTime.Now - x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp()).TotalDays > frequency);
+                if (tunePerformanceDetailsResult.Any())
                 {
-                    UnitOfWork.Repository<TunePerformanceDetails>().Delete(driverInstallResult);
+                    UnitOfWork.Repository<TunePerformanceDetails>().Delete(tunePerformanceDetailsResult);
                 }
                 UnitOfWork.CommitTransaction();
                 return true;
@@ -403,10 +401,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                IEnumerable<TunePerformance> driverInstallResult = UnitOfWork.Repository<TunePerformance>().Read().Where(x => (DateTime.Now - x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp()).TotalDays > frequency);
-                if (driverInstallResult.Any())
+                IEnumerable<TunePerformance> tunePerformanceResult = UnitOfWork.Repository<TunePerformance>().Read().Where(x => (DateTime.Now - x.ModifiedTime.ConvertToSystemDateTimeFromUnixTimeStamp()).TotalDays > frequency);
+                if (tunePerformanceResult.Any())
                 {
-                    UnitOfWork.Repository<TunePerformance>().Delete(driverInstallResult);
+                    UnitOfWork.Repository<TunePerformance>().Delete(tunePerformanceResult);
                 }
                 UnitOfWork.CommitTransaction();
                 return true;
