@@ -458,7 +458,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             {
                 _logger.Error($"Exception occurred while saving the DeploymentDetails value: {exception.Message}");
                 UnitOfWork.RollbackTransaction();
-                // This resets a flag that is already false, because line 424 is only reached after
+                // This resets a flag that is already false, because it is set true only after
                 // a successful commit.
                 isSaved = false;
             }
@@ -514,7 +514,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 {
                     _logger.Info($"No details found with respect to the restore id: {restoreId}");
                     // The transaction is committed even when nothing was found, so the begin on
-                    // line 466 never stays open on this early return.
+                    // the first line of the try never stays open on this early return.
                     UnitOfWork.CommitTransaction();
                     return updated;
                 }
@@ -524,17 +524,16 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 }
 
                 // This must run before the selected point is touched. Its own ModifiedTime is the
-                // cutoff here, and line 482 moves it to now. Only unused points strictly newer
+                // cutoff here, and the update below moves it to now. Only unused points strictly newer
                 // than the selected one are swept; a point with the same ModifiedTime is left as
                 // it is.
                 List<RestorePoint> restorePoints = UnitOfWork.Repository<RestorePoint>().Read().Where(x => x.ModifiedTime > restorePoint.ModifiedTime && !x.IsUsed).ToList();
-                // The lambda parameter shadows the outer restorePoint. Inside it, restorePoint
-                // means each newer point, never the selected one. The changes are only set on the
+                // newerPoint is each newer point, never the selected one. The changes are only set on the
                 // loaded entities; no Update call follows, so they reach the store only through
-                // the commit on line 486.
-                restorePoints.ForEach(restorePoint => { _logger.Debug($"Restore point: {restorePoint.SequenceNumber} marked as used"); restorePoint.IsUsed = true; restorePoint.ModifiedTime = DateTime.Now.ToUnixTimeStamp(); });
+                // the commit below.
+                restorePoints.ForEach(newerPoint => { _logger.Debug($"Restore point: {newerPoint.SequenceNumber} marked as used"); newerPoint.IsUsed = true; newerPoint.ModifiedTime = DateTime.Now.ToUnixTimeStamp(); });
                 // The selected point is updated after the sweep. Setting it first would change the
-                // cutoff that line 479 compares against.
+                // cutoff that the query above compares against.
                 restorePoint.IsUsed = true;
                 restorePoint.ModifiedTime = DateTime.Now.ToUnixTimeStamp();
 
