@@ -81,10 +81,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 {
                     UnitOfWork.BeginTransaction();
 
-                    var existingAVDetails = UnitOfWork.Repository<McAfeeSubscription>().Read()?.ToList();
-                    if (existingAVDetails != null)
+                    var existingSubscriptions = UnitOfWork.Repository<McAfeeSubscription>().Read()?.ToList();
+                    if (existingSubscriptions != null)
                     {
-                        UnitOfWork.Repository<McAfeeSubscription>().Delete(existingAVDetails);
+                        UnitOfWork.Repository<McAfeeSubscription>().Delete(existingSubscriptions);
                     }
 
                     UnitOfWork.Repository<McAfeeSubscription>().Create(new McAfeeSubscription
@@ -130,10 +130,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             try
             {
                 UnitOfWork.BeginTransaction();
-                var existingAVDetails = UnitOfWork.Repository<McAfeeSubscription>().Read()?.ToList();
-                if (existingAVDetails != null)
+                var existingSubscriptions = UnitOfWork.Repository<McAfeeSubscription>().Read()?.ToList();
+                if (existingSubscriptions != null)
                 {
-                    UnitOfWork.Repository<McAfeeSubscription>().Delete(existingAVDetails);
+                    UnitOfWork.Repository<McAfeeSubscription>().Delete(existingSubscriptions);
                 }
                 UnitOfWork.CommitTransaction();
                 return true;
