@@ -380,14 +380,14 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 }
                 else
                 {
-                    var automaticAlerts = UnitOfWork.Repository<AlertDetails>().Read()
-                                                .Where(x => x.AlertStatus == EAlertStatus.SubmittedForRemediation && EnumUtility<ERecommendationStatus>.Parse(x.AlertRecommendations.RecommendationStatus.ToString()) != ERecommendationStatus.Automatic);
-                    if (automaticAlerts != null && automaticAlerts.Any())
+                    var submittedAlerts = UnitOfWork.Repository<AlertDetails>().Read()
+                                                .Where(x => x.AlertStatus == EAlertStatus.SubmittedForRemediation && x.AlertRecommendations.RecommendationStatus != ERecommendationStatus.Automatic);
+                    if (submittedAlerts != null && submittedAlerts.Any())
                     {
-                        foreach (var automaticAlert in automaticAlerts)
+                        foreach (var submittedAlert in submittedAlerts)
                         {
-                            automaticAlert.AlertStatus = EAlertStatus.Processed;
-                            automaticAlert.IsEnqueued = false;
+                            submittedAlert.AlertStatus = EAlertStatus.Processed;
+                            submittedAlert.IsEnqueued = false;
                         }
                     }
                 }
