@@ -50,14 +50,14 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         // An alert is identified by EventId, EventSource and TrapId within the
                         // batch. The first stored row with that combination is updated, and any
                         // duplicates are left untouched.
-                        var alertsFromDb = alertDetailsFromDB.FirstOrDefault(x => x.EventId == alert.EventId && x.EventSource == alert.EventSource && x.TrapId == alert.TrapId && x.BatchId == batchId);
-                        if (alertsFromDb != null)
+                        var alertFromDb = alertDetailsFromDB.FirstOrDefault(x => x.EventId == alert.EventId && x.EventSource == alert.EventSource && x.TrapId == alert.TrapId && x.BatchId == batchId);
+                        if (alertFromDb != null)
                         {
-                            UpdateExistingAlertDetails(isEnqued, isSkip, alert, alertsFromDb);
+                            UpdateExistingAlertDetails(isEnqued, isSkip, alert, alertFromDb);
                             // Runs after the field update so the crash details attach to the
                             // already tracked row. New crash details are only added when none
                             // exist for the alert.
-                            ProcessBsodAlertDetails(alert, alertsFromDb);
+                            ProcessBsodAlertDetails(alert, alertFromDb);
                         }
                     }
                 }
@@ -243,8 +243,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// Process bsod alert details
         /// </summary>
         /// <param name="alertDetail">alert details</param>
-        /// <param name="alertDetailsToBeAdded">alert details</param>
-        private void ProcessBsodAlertDetails(DomainModel.AlertDetails alertDetail, Entities.AlertDetails alertDetailsToBeAdded)
+        /// <param name="alertEntity">alert details</param>
+        private void ProcessBsodAlertDetails(DomainModel.AlertDetails alertDetail, Entities.AlertDetails alertEntity)
         {
             // Crash details are recorded only when a bug check code is present. An empty code
             // means the alert carries no crash to store.
@@ -260,7 +260,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // The crash timestamp is stored as a Unix timestamp, converted separately from
                     // the property copy.
                     alertBsodDetailsToBeAdded.BsodTimeStamp = alertDetail.BsodAlertDetails.BsodTimeStamp.ToUnixTimeStamp();
-                    alertBsodDetailsToBeAdded.AlertDetails = alertDetailsToBeAdded;
+                    alertBsodDetailsToBeAdded.AlertDetails = alertEntity;
                     UnitOfWork.Repository<Entities.BsodAlertDetails>().Create(alertBsodDetailsToBeAdded);
                 }
             }
