@@ -144,7 +144,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             // fields default to 0. A manual alert always stores NotApplicable, whatever status was
             // sent.
             var recommendationStatus = alertDetail.AlertRecommendations?.RecommendationStatus ?? ERecommendationStatus.NoAction;
-            var alertRecommendations = new Entities.AlertRecommendations
+            return new Entities.AlertRecommendations
             {
                 ServiceType = alertDetail.AlertRecommendations?.ServiceType ?? 0,
                 RecommendedServiceType = alertDetail.AlertRecommendations?.RecommendedServiceType ?? 0,
@@ -157,7 +157,6 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 ODEDiagnosticId = alertDetail.AlertRecommendations?.ODEDiagnosticId,
                 AlertDetails = alertDetailsToBeAdded
             };
-            return alertRecommendations;
         }
 
         /// <summary>
@@ -172,7 +171,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             // The batch id is copied from the alert itself, not from the batchId argument of
             // SaveAlertDetails. An alert carrying a different batch id is therefore stored under
             // its own value.
-            var alertDetailsToBeAdded = new Entities.AlertDetails
+            return new Entities.AlertDetails
             {
                 EventId = alertDetail.EventId,
                 EventSource = alertDetail.EventSource,
@@ -195,7 +194,6 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 AutoCaseType = alertDetail.AutoCaseType,
                 ShowSkip = isSkip ?? alertDetail.ShowSkip
             };
-            return alertDetailsToBeAdded;
         }
 
         /// <summary>
