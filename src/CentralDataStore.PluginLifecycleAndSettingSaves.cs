@@ -102,10 +102,10 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     _logger.Info("Saving Install Details.");
                     // The value returned here is the project type passed to SaveSubClientType.
                     // Device details are saved in between.
-                    var existingSubClient = SaveInstallDetails(isRepairInstall);
+                    var installedProjectType = SaveInstallDetails(isRepairInstall);
                     _logger.Debug("Save device details method called in CDS Plugin Start ");
                     SaveDeviceDetails();
-                    SaveSubClientType(existingSubClient);
+                    SaveSubClientType(installedProjectType);
                 }
 
                 // The proxy is applied once now with an empty event argument, then again each time
@@ -244,9 +244,9 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // Every item is attached to the DriverScan with the highest ID. That scan is
                     // read again on each pass, so all items in one call link to the same scan
                     // unless one is added meanwhile. With no scans, the link is null.
-                    var driverScanDetail = UnitOfWork.Repository<DriverScan>().Read().OrderByDescending(x => x.ID).FirstOrDefault();
+                    var latestDriverScan = UnitOfWork.Repository<DriverScan>().Read().OrderByDescending(x => x.ID).FirstOrDefault();
                     UnitOfWork.Repository<InventoryDetails>().Create(new InventoryDetails() {
-                        DriverScan = driverScanDetail,
+                        DriverScan = latestDriverScan,
                         DriverTorritixVersion = driverScanDetailsItem.DriverTorritixVersion,
                         DriverId = driverScanDetailsItem.DriverId,
                         DriverTitle = driverScanDetailsItem.DriverTitle,
@@ -739,11 +739,11 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             return IsSubClientChanged(oldSubClientType, eSubClientType);
         }
 
-        private static bool IsSubClientChanged(string currentSubClientType, EProjectType projectType)
+        private static bool IsSubClientChanged(string previousSubClientType, EProjectType projectType)
         {
             // The comparison ignores case, and a null or empty previous value always counts as
             // changed. For example, "consumer" compared with Consumer returns false.
-            return !string.Equals(currentSubClientType, projectType.ToString(), StringComparison.OrdinalIgnoreCase);
+            return !string.Equals(previousSubClientType, projectType.ToString(), StringComparison.OrdinalIgnoreCase);
         }
         #endregion
     }
