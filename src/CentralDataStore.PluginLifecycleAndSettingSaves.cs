@@ -110,8 +110,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
                 // The proxy is applied once now with an empty event argument, then again each time
                 // the proxy-updated event fires.
-                var eventManagerArgs = new EventManagerArgs(null);
-                SetWebRequestProxy(new object(), eventManagerArgs);
+                SetWebRequestProxy(new object(), new EventManagerArgs(null));
                 _agent.RegisterForEvent(ECentralDataStoreEvents.UpdatedWebRequestProxy.ToString(), SetWebRequestProxy);
             }
             catch (Exception ex)
