@@ -456,7 +456,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
             // The filter runs lazily, one existence check per entry as the loop reaches it, so the
             // checks reflect the schema at the moment of enumeration.
-            foreach (var dropDetail in dropDetails.Where(alterDetail => UnitOfWork.CheckIfColumnExists(alterDetail.TableName, alterDetail.ColumnName)))
+            foreach (var dropDetail in dropDetails.Where(detail => UnitOfWork.CheckIfColumnExists(detail.TableName, detail.ColumnName)))
             {
                 sqlQueryData.Add(dropDetail.Query);
             }
