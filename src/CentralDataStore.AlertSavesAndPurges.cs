@@ -50,14 +50,14 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                         // An alert is identified by EventId, EventSource and TrapId within the
                         // batch. The first stored row with that combination is updated, and any
                         // duplicates are left untouched.
-                        var alertsFromDb = alertDetailsFromDB.FirstOrDefault(x => x.EventId == alert.EventId && x.EventSource == alert.EventSource && x.TrapId == alert.TrapId && x.BatchId == batchId);
-                        if (alertsFromDb != null)
+                        var alertFromDb = alertDetailsFromDB.FirstOrDefault(x => x.EventId == alert.EventId && x.EventSource == alert.EventSource && x.TrapId == alert.TrapId && x.BatchId == batchId);
+                        if (alertFromDb != null)
                         {
-                            UpdateExistingAlertDetails(isEnqued, isSkip, alert, alertsFromDb);
+                            UpdateExistingAlertDetails(isEnqued, isSkip, alert, alertFromDb);
                             // Runs after the field update so the crash details attach to the
                             // already tracked row. New crash details are only added when none
                             // exist for the alert.
-                            ProcessBsodAlertDetails(alert, alertsFromDb);
+                            ProcessBsodAlertDetails(alert, alertFromDb);
                         }
                     }
                 }
@@ -144,7 +144,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             // fields default to 0. A manual alert always stores NotApplicable, whatever status was
             // sent.
             var recommendationStatus = alertDetail.AlertRecommendations?.RecommendationStatus ?? ERecommendationStatus.NoAction;
-            var alertRecommendations = new Entities.AlertRecommendations
+            return new Entities.AlertRecommendations
             {
                 ServiceType = alertDetail.AlertRecommendations?.ServiceType ?? 0,
                 RecommendedServiceType = alertDetail.AlertRecommendations?.RecommendedServiceType ?? 0,
@@ -157,7 +157,6 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 ODEDiagnosticId = alertDetail.AlertRecommendations?.ODEDiagnosticId,
                 AlertDetails = alertDetailsToBeAdded
             };
-            return alertRecommendations;
         }
 
         /// <summary>
@@ -172,7 +171,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             // The batch id is copied from the alert itself, not from the batchId argument of
             // SaveAlertDetails. An alert carrying a different batch id is therefore stored under
             // its own value.
-            var alertDetailsToBeAdded = new Entities.AlertDetails
+            return new Entities.AlertDetails
             {
                 EventId = alertDetail.EventId,
                 EventSource = alertDetail.EventSource,
@@ -195,7 +194,6 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                 AutoCaseType = alertDetail.AutoCaseType,
                 ShowSkip = isSkip ?? alertDetail.ShowSkip
             };
-            return alertDetailsToBeAdded;
         }
 
         /// <summary>
@@ -243,8 +241,8 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// Process bsod alert details
         /// </summary>
         /// <param name="alertDetail">alert details</param>
-        /// <param name="alertDetailsToBeAdded">alert details</param>
-        private void ProcessBsodAlertDetails(DomainModel.AlertDetails alertDetail, Entities.AlertDetails alertDetailsToBeAdded)
+        /// <param name="alertEntity">alert details</param>
+        private void ProcessBsodAlertDetails(DomainModel.AlertDetails alertDetail, Entities.AlertDetails alertEntity)
         {
             // Crash details are recorded only when a bug check code is present. An empty code
             // means the alert carries no crash to store.
@@ -260,7 +258,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                     // The crash timestamp is stored as a Unix timestamp, converted separately from
                     // the property copy.
                     alertBsodDetailsToBeAdded.BsodTimeStamp = alertDetail.BsodAlertDetails.BsodTimeStamp.ToUnixTimeStamp();
-                    alertBsodDetailsToBeAdded.AlertDetails = alertDetailsToBeAdded;
+                    alertBsodDetailsToBeAdded.AlertDetails = alertEntity;
                     UnitOfWork.Repository<Entities.BsodAlertDetails>().Create(alertBsodDetailsToBeAdded);
                 }
             }
