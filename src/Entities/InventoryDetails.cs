@@ -3,7 +3,7 @@ using System;
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities
 {
     /// <summary>
-    /// Use this class to read and write the data on DRIVERDETAILS table
+    /// Use this class to read and write the data on InventoryDetails table
     /// It stores the Inventory details
     /// </summary>
     [Serializable]

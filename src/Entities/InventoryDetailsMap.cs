@@ -4,7 +4,7 @@ using FluentNHibernate.Mapping;
 namespace Torritix.DordeTor.Client.Plugin.CentralDataStore.Entities
 {
     /// <summary>
-    /// Use this class to write data on DriverDetails table
+    /// Use this class to write data on InventoryDetails table
     /// </summary>
     public class InventoryDetailsMap : ClassMap<InventoryDetails>
     {
