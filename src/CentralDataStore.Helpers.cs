@@ -347,7 +347,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
         /// </summary>
         /// <returns>Return true if pattern matches otherwise false</returns>
         [GeneratedRegex("[^\\0-\\u007F]")]
-        private static partial Regex NameRegex();
+        private static partial Regex NonAsciiRegex();
 
         /// <summary>
         /// Set the Last updated time according to the modified data

@@ -376,14 +376,14 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
 
                     if (null != deviceDetailsInfo)
                     {
-                        // When the stored device name or company is null or matches NameRegex, the
+                        // When the stored device name or company is null or matches NonAsciiRegex, the
                         // decrypted service tag is shown in its place.
                         deviceDetails = new DomainModel.DeviceDetails()
                         {
                             Id = deviceDetailsInfo.Id,
                             ExpressServiceCode = deviceDetailsInfo.ExpressServiceCode,
                             Type = deviceDetailsInfo.Type,
-                            DeviceName = deviceDetailsInfo.DeviceName == null || NameRegex().IsMatch(deviceDetailsInfo.DeviceName) ? DecryptSaString(deviceDetailsInfo.ServiceTag) : deviceDetailsInfo.DeviceName,
+                            DeviceName = deviceDetailsInfo.DeviceName == null || NonAsciiRegex().IsMatch(deviceDetailsInfo.DeviceName) ? DecryptSaString(deviceDetailsInfo.ServiceTag) : deviceDetailsInfo.DeviceName,
                             OperatingSystem = deviceDetailsInfo.OperatingSystem,
                             IPAddress = deviceDetailsInfo.IPAddress,
                             SystemType = deviceDetailsInfo.SystemType,
@@ -392,7 +392,7 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
                             SystemId = deviceDetailsInfo.SystemId,
                             ManufacturingDate = deviceDetailsInfo.ManufacturingDateUnixFormat.ConvertToSystemDateTimeFromUnixTimeStamp(),
                             Country = deviceDetailsInfo.Country,
-                            Company = deviceDetailsInfo.Company == null || NameRegex().IsMatch(deviceDetailsInfo.Company) ? DecryptSaString(deviceDetailsInfo.ServiceTag) : deviceDetailsInfo.Company,
+                            Company = deviceDetailsInfo.Company == null || NonAsciiRegex().IsMatch(deviceDetailsInfo.Company) ? DecryptSaString(deviceDetailsInfo.ServiceTag) : deviceDetailsInfo.Company,
                             Version = version,
                             ServicePack = deviceDetailsInfo.ServicePack,
                             EditionID = deviceDetailsInfo.EditionID,
