@@ -68,23 +68,23 @@ namespace Torritix.DordeTor.Client.Plugin.CentralDataStore
             {
                 // Only this language value is supplied as the default.
                 case DomainModel.EAppSetting.PreferredLanguage: // Supporting only US language
-                    settingValue = $"en-US"; ;
+                    settingValue = "en-US";
                     break;
                 // Boolean settings are stored as the lowercase strings "true" and "false".
                 case DomainModel.EAppSetting.EnableAutomaticUpdates: // Enabled											 
-                    settingValue = $"true";
+                    settingValue = "true";
                     break;
                 case DomainModel.EAppSetting.EnablePushNotification: // Enabled
-                    settingValue = $"true";
+                    settingValue = "true";
                     break;
                 case DomainModel.EAppSetting.MessageCenterDateRange: // No built-in range
                     settingValue = string.Empty;
                     break;
                 case DomainModel.EAppSetting.ScanForPendingUpdates: // Enabled
-                    settingValue = $"true";
+                    settingValue = "true";
                     break;
                 case DomainModel.EAppSetting.DownloadNewUpdates: // Enabled
-                    settingValue = $"true";
+                    settingValue = "true";
                     break;
                 default:
                     settingValue = string.Empty;
